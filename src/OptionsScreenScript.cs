@@ -1,0 +1,86 @@
+using System;
+using UnityEngine;
+
+public class OptionsScreenScript : MonoBehaviour
+{
+	public string waterButtonOnText;
+
+	public string waterButtonOffText;
+
+	/// <summary>
+	/// Finds the first button in the scene with this name; returns null if none exists, and Start
+	/// would then throw.
+	/// </summary>
+	private ObjectButtonScript getButtonGlobal(string str)
+	{
+		ObjectButtonScript[] array = UnityEngine.Object.FindObjectsOfType(typeof(ObjectButtonScript)) as ObjectButtonScript[];
+		ObjectButtonScript[] array2 = array;
+		for (int i = 0; i < array2.Length; i++)
+		{
+			ObjectButtonScript objectButtonScript = array2[i];
+			if (objectButtonScript.m_buttonName == str)
+			{
+				return objectButtonScript;
+			}
+		}
+		return null;
+	}
+
+	private void Start()
+	{
+		// All three buttons share one handler, which branches on m_buttonName.
+		this.getButtonGlobal("LeaveOptionsScreen").onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
+		this.getButtonGlobal("ShowCredits").onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
+		bool flag = DeviceManagerScript.GetInstance().IsWaterOn();
+		ObjectButtonScript objectButtonScript = this.getButtonGlobal("ToggleWaterButton");
+		objectButtonScript.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
+		objectButtonScript.GetComponent<UIElementScript>().SetText(flag ? this.waterButtonOnText : this.waterButtonOffText);
+	}
+
+	private void OnAccepted()
+	{
+		base.audio.Play();
+	}
+
+	public bool OnButtonPress(ObjectButtonScript buttonScript)
+	{
+		// Leaving needs no work here, but returning true still starts the cooldown.
+		if (buttonScript.m_buttonName == "LeaveOptionsScreen")
+		{
+		}
+		else if (buttonScript.m_buttonName == "ShowCredits")
+		{
+			FrontendBoatControllerScript frontendBoatControllerScript = UnityEngine.Object.FindObjectOfType(typeof(FrontendBoatControllerScript)) as FrontendBoatControllerScript;
+			frontendBoatControllerScript.TryStartSequence("credits", false);
+			LevelControllerScript levelControllerScript = UnityEngine.Object.FindObjectOfType(typeof(LevelControllerScript)) as LevelControllerScript;
+			levelControllerScript.ReturnToFrontend();
+		}
+		else if (buttonScript.m_buttonName == "ToggleWaterButton")
+		{
+			bool flag = !DeviceManagerScript.GetInstance().IsWaterOn();
+			DeviceManagerScript.GetInstance().SetWaterOption(flag);
+			// Turning water on restarts the FPS check, presumably so performance is measured again
+			// with the heavier effect.
+			if (flag)
+			{
+				NotificationManager notificationManager = UnityEngine.Object.FindObjectOfType(typeof(NotificationManager)) as NotificationManager;
+				if (notificationManager != null)
+				{
+					notificationManager.RestartFPSCheck();
+				}
+			}
+			UIElementScript component = buttonScript.GetComponent<UIElementScript>();
+			component.SetText(flag ? this.waterButtonOnText : this.waterButtonOffText);
+			BackgroundManagerScript backgroundManagerScript = UnityEngine.Object.FindObjectOfType(typeof(BackgroundManagerScript)) as BackgroundManagerScript;
+			// The background is refreshed and the atmosphere reapplied so the water change shows
+			// at once.
+			backgroundManagerScript.ForceBackgroundRefresh();
+			LevelControllerScript.GetInstance().SetAtmosphere(AtmosphereType.OptionsScreen);
+		}
+		return true;
+	}
+
+	public void Update()
+	{
+	}
+}

@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Results screen: banks any remaining score instantly, shows the totals, and handles the finish
+/// and Facebook buttons.
+/// </summary>
+public class ScoreResultsUIScript : MonoBehaviour
+{
+	public string m_postToFacebookCompleteText;
+
+	private bool m_hasFinished;
+
+	private ObjectButtonScript m_skipButton;
+
+	private NotificationManager m_notificationMan;
+
+	private void Start()
+	{
+		MissionManagerScript.GetInstance().CommitActiveMissions();
+		// Banking happens before the texts are read, so rank and score already include this run.
+		if (LevelControllerScript.GetInstance().GetScoreLeftToBank() > 0)
+		{
+			this.RankUpCountXPAndRankup();
+		}
+		this.m_skipButton = UIHelperScript.GetButtonGlobal("FinishResultsButton");
+		this.m_skipButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
+		this.m_notificationMan = (UnityEngine.Object.FindObjectOfType(typeof(NotificationManager)) as NotificationManager);
+		ObjectButtonScript buttonGlobal = UIHelperScript.GetButtonGlobal("PostToFacebookButton");
+		buttonGlobal.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
+		int statValue = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
+		RankManagerScript.Rank currentRank = RankManagerScript.Get().GetCurrentRank(statValue);
+		int statValue2 = StatsManager.GetInstance().GetStatValue(StatId.HighestScoreInASingleGame);
+		int score = LevelControllerScript.GetInstance().GetScore();
+		UIElementScript component = base.transform.FindChild("RankText").GetComponent<UIElementScript>();
+		component.SetText("Ranking: " + currentRank.m_name);
+		UIElementScript component2 = base.transform.FindChild("ScoreText").GetComponent<UIElementScript>();
+		component2.SetText("Score: " + score);
+		UIElementScript component3 = base.transform.FindChild("HighscoreText").GetComponent<UIElementScript>();
+		component3.SetText("Best Score: " + statValue2);
+		UIElementScript component4 = base.transform.FindChild("MissionsCompletedText").GetComponent<UIElementScript>();
+		component4.SetText(string.Concat(new object[]
+		{
+			"Missions: ",
+			MissionManagerScript.GetInstance().GetTotalNumberOfMissionsCompleted(),
+			"/",
+			MissionManagerScript.GetInstance().GetTotalNumberOfMissions(),
+			string.Empty
+		}));
+	}
+
+	private void Update()
+	{
+	}
+
+	private void RankUpCountXPAndRankup()
+	{
+		int statValue = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
+		int num = statValue + LevelControllerScript.GetInstance().GetScoreLeftToBank();
+		RankManagerScript.Rank rank = RankManagerScript.Get().GetCurrentRank(statValue);
+		int num2 = 0;
+		// Strictly greater: a total exactly equal to a rank's total does not earn its coins here,
+		// unlike the countdown screen, which uses >=.
+		while (rank != null && num > rank.GetTotal())
+		{
+			num2 += rank.m_coinReward;
+			rank = RankManagerScript.Get().GetNextRank(rank);
+		}
+		StatsManager.GetInstance().SetStat(StatId.TotalScore, num);
+		LevelControllerScript.GetInstance().SetScoreLeftToBank(0);
+		LevelControllerScript.GetInstance().IncrementCoinTotal(num2);
+	}
+
+	public void FacebookPostSuccessful()
+	{
+		ObjectButtonScript buttonGlobal = UIHelperScript.GetButtonGlobal("PostToFacebookButton");
+		BackgroundObjectScript component = buttonGlobal.GetComponent<BackgroundObjectScript>();
+		if (component != null)
+		{
+			component.TakeOff();
+		}
+		base.transform.FindChild("Facebooktext").GetComponent<UIElementScript>().SetText(this.m_postToFacebookCompleteText);
+	}
+
+	public bool OnButtonPressed(ObjectButtonScript button)
+	{
+		// Presses are ignored while a message box is open; returning false also leaves the button
+		// without a cooldown.
+		if (this.m_notificationMan.IsShowingMessageBox())
+		{
+			return false;
+		}
+		if (button.m_buttonName == "FinishResultsButton")
+		{
+			this.m_hasFinished = true;
+		}
+		else if (button.m_buttonName == "PostToFacebookButton")
+		{
+			this.m_notificationMan.TryToPostToFacebook(LevelControllerScript.GetInstance().GetScore());
+		}
+		return true;
+	}
+
+	public bool GetHasFinished()
+	{
+		return this.m_hasFinished;
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+[AddComponentMenu("Effects/Scrolling UVs")]
+public class ScrollingUVs : MonoBehaviour {
+    public int materialIndex = 0;
+    public Vector2 uvAnimationRate = new Vector2( 1.0f, 0.0f );
+    public string textureName = "_MainTex";
+
+    Vector2 uvOffset = Vector2.zero;
+
+    void LateUpdate() 
+    {
+        // The offset keeps accumulating while the renderer is disabled, so scrolling resumes where
+        // it would have been.
+        uvOffset += (uvAnimationRate * Time.deltaTime);
+        if (renderer.enabled)
+        {
+			renderer.materials[materialIndex].SetTextureOffset( textureName, uvOffset );
+        }
+    }
+}
