@@ -78,7 +78,7 @@ public class AnalyticsManager : MonoBehaviour {
 
 		FlurryAndroid.logEvent(name);
 	}
-	public void LogEventWithMultipleData<TVal>(string name, LoggableData<TVal>[] data ){
+	public void LogEventWithMultipleData<TVal>(string name, params LoggableData<TVal>[] data ){
 		if(!m_sessionStarted) return;
 
 		Dictionary<string, string> d = new Dictionary<string, string>();

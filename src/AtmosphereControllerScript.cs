@@ -185,11 +185,11 @@ public class AtmosphereControllerScript : MonoBehaviour
 			}
 			
 			//create objects
-			foreach(BackgroundObject backgroundObject in GetCurrentAtmosphere().m_backgroundPrefabs)
+			foreach(BackgroundObjectLibraryScript.BackgroundObjectData backgroundObject in GetCurrentAtmosphere().m_backgroundPrefabs)
 			{
-				GameObject instance = (GameObject)Instantiate(backgroundObject.m_prefab);
-				if(backgroundObject.m_marker!=null) {
-					instance.transform.position = backgroundObject.m_marker.transform.position;
+				GameObject instance = (GameObject)Instantiate(backgroundObject.backgroundObject);
+				if(backgroundObject.markerObject!=null) {
+					instance.transform.position = backgroundObject.markerObject.transform.position;
 				}
 				//Some atmosphere specific additional stuff here. Do it as optional arguments if more is needed?
 				ParticleEmitter particleEmitter = instance.GetComponent<ParticleEmitter>();

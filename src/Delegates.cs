@@ -66,6 +66,7 @@ public delegate void GeneralCallback();
 [System.Serializable]
 public enum IncidentalType
 {
+	None = -1,
 	DragonFly,
 	Frog,
 	Bear,

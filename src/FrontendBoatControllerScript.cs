@@ -200,7 +200,7 @@ public class FrontendBoatControllerScript : MonoBehaviour
 		if (side == Side.Random)
 		{
 			// The int Random.Range excludes its maximum, so this yields 0 or 1.
-			side = UnityEngine.Random.Range(0, 2) == 0 ? Side.LHS : Side.RHS;
+			side = UnityEngine.Random.Range(0, 2) == 0 ? Side.Left : Side.Right;
 		}
 		
 		if (layer <= 0)
@@ -209,7 +209,7 @@ public class FrontendBoatControllerScript : MonoBehaviour
 			layer = UnityEngine.Random.Range(1, 11);
 		}
 
-		GameObject obj = MovingObjectScript.CreateObject(m_referenceList, objectType, 0.0f, side, layer);
+		GameObject obj = MovingObjectScript.CreateObject(m_referenceList, objectType, 0.0f, side, layer, 0.0f, 0.0f);
 		return obj;
 	}	
 }

@@ -31,7 +31,7 @@ public class MissionScript : MonoBehaviour
 	
 	public bool GetIsUnlocked()
 	{
-		if( m_unlockOnThisStat != StatId.None )
+		if( m_unlockOnThisStat != StatId.NotSet )
 		{
 			return StatsManager.GetInstance().GetStatValue( m_unlockOnThisStat ) >= m_unlockOnThisStatValue;
 		}
@@ -53,7 +53,7 @@ public class MissionScript : MonoBehaviour
 		// Set it so this doesn't go above max
 		m_runningTotal = Mathf.Min( runningTotal, max );
 		
-		if( m_statId != StatId.None )
+		if( m_statId != StatId.NotSet )
 		{
 			StatsManager.GetInstance().SetStat( m_statId, m_runningTotal );
 
@@ -78,7 +78,7 @@ public class MissionScript : MonoBehaviour
 		// Reset running totals etc
 		if( m_persistentAcrossGames == true )
 		{
-			if( m_statId != StatId.None )
+			if( m_statId != StatId.NotSet )
 			{
 				m_runningTotal = StatsManager.GetInstance().GetStatValue( m_statId );
 			}
@@ -93,7 +93,7 @@ public class MissionScript : MonoBehaviour
 	{
 		if( m_persistentAcrossGames == true )
 		{
-			if( m_statId != StatId.None )
+			if( m_statId != StatId.NotSet )
 			{
 				StatsManager.GetInstance().SetStat( m_statId, 0 );
 				StatsManager.GetInstance().SaveAllStats();

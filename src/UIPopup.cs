@@ -31,7 +31,7 @@ public class UIPopup
 	{
 	}
 	
-	public void BringOn( float timeToStayOn )
+	public void BringOn( float timeToStayOn = 0.0f )
 	{
 		BringOn( timeToStayOn, null );
 	}
