@@ -1,0 +1,6 @@
+/// <summary>
+/// Base for the payload the callback delegates pass; every caller passes null.
+/// </summary>
+public class CustomUserData
+{
+}
