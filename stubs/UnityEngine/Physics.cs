@@ -1,0 +1,267 @@
+// Stand-in for Unity's physics: Rigidbody integration (velocity, gravity while awake and not kinematic),
+// colliders with world bounds, and a plain overlap test each frame that sends OnTriggerEnter/Stay/Exit or
+// OnCollisionEnter/Stay/Exit to the scripts on both objects. No collision response.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Rigidbody : Component
+	{
+		internal Vector3 m_velocity;
+		internal Vector3 m_angularVelocity;
+		public bool useGravity = true;
+		public bool isKinematic = false;
+		public float mass = 1f;
+		public float drag = 0f;
+		public float angularDrag = 0.05f;
+		public bool freezeRotation = false;
+		[NonSerialized] internal bool m_sleeping;
+		[NonSerialized] internal Vector3 m_force;
+
+		/// <summary>Setting a non-zero velocity wakes the body (as PhysX does).</summary>
+		public Vector3 velocity
+		{
+			get { return m_velocity; }
+			set { m_velocity = value; if (value != Vector3.zero) m_sleeping = false; }
+		}
+		public Vector3 angularVelocity
+		{
+			get { return m_angularVelocity; }
+			set { m_angularVelocity = value; if (value != Vector3.zero) m_sleeping = false; }
+		}
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+		/// <summary>Stops the body (velocities zeroed) until WakeUp or a new velocity.</summary>
+		public void Sleep() { m_sleeping = true; m_velocity = Vector3.zero; m_angularVelocity = Vector3.zero; }
+		public void WakeUp() { m_sleeping = false; }
+		public bool IsSleeping() { return m_sleeping; }
+
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		{
+			m_sleeping = false;
+			switch (mode)
+			{
+				case ForceMode.Force: m_force += force / mass; break;
+				case ForceMode.Acceleration: m_force += force; break;
+				case ForceMode.Impulse: m_velocity += force / mass; break;
+				case ForceMode.VelocityChange: m_velocity += force; break;
+			}
+		}
+		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion q) { transform.rotation = q; }
+
+		internal void Integrate(float dt)
+		{
+			Vector3 accel = m_force;
+			m_force = Vector3.zero;
+			if (isKinematic || m_sleeping || dt <= 0f) return;
+			if (useGravity) accel += Physics.gravity;
+			m_velocity += accel * dt;
+			if (drag > 0f) m_velocity *= Mathf.Clamp01(1f - drag * dt);
+			Transform t = transform;
+			t.position += m_velocity * dt;
+			if (!freezeRotation && m_angularVelocity != Vector3.zero)
+			{
+				if (angularDrag > 0f) m_angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
+				t.rotation = Quaternion.AngleAxis(m_angularVelocity.magnitude * dt * Mathf.Rad2Deg, m_angularVelocity) * t.rotation;
+			}
+		}
+	}
+
+	public class Collider : Component
+	{
+		internal bool m_enabled = true;
+		public bool isTrigger = false;
+		[NonSerialized] internal bool m_hasPrev;
+		[NonSerialized] internal Bounds m_prevBounds;
+
+		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+
+		/// <summary>World-space axis-aligned bounds (scale and rotation applied).</summary>
+		public Bounds bounds { get { return WorldBounds(); } }
+
+		internal Bounds BoxBounds(Vector3 center, Vector3 size)
+		{
+			Transform t = transform;
+			Vector3 e = size * 0.5f;
+			Bounds b = new Bounds(t.TransformPoint(center - e), Vector3.zero);
+			for (int i = 1; i < 8; i++)
+				b.Encapsulate(t.TransformPoint(center + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
+			return b;
+		}
+		internal virtual Bounds WorldBounds() { return BoxBounds(Vector3.zero, Vector3.one); }
+		public Vector3 ClosestPointOnBounds(Vector3 p)
+		{
+			Bounds b = bounds;
+			return Vector3.Max(b.min, Vector3.Min(b.max, p));
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+		internal override Bounds WorldBounds() { return BoxBounds(center, size); }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		internal override Bounds WorldBounds()
+		{
+			Vector3 s = transform.lossyScale;
+			float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
+			return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
+		}
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		public float height = 2f;
+		/// <summary>0 = X, 1 = Y, 2 = Z.</summary>
+		public int direction = 1;
+		internal override Bounds WorldBounds()
+		{
+			Vector3 size = Vector3.one * (2f * radius);
+			size[direction] = Mathf.Max(height, 2f * radius);
+			return BoxBounds(center, size);
+		}
+	}
+
+	/// <summary>Bounds from the mesh's bounds (a unit cube without a mesh).</summary>
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh;
+		public bool convex;
+		internal override Bounds WorldBounds() { return sharedMesh != null ? BoxBounds(sharedMesh.bounds.center, sharedMesh.bounds.size) : BoxBounds(Vector3.zero, Vector3.one); }
+	}
+
+	public struct ContactPoint
+	{
+		public Vector3 point;
+		public Vector3 normal;
+		public Collider thisCollider;
+		public Collider otherCollider;
+	}
+
+	/// <summary>What OnCollisionEnter/Stay/Exit receives: the other object.</summary>
+	public class Collision
+	{
+		public Collider collider { get; internal set; }
+		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Transform transform { get { return collider.transform; } }
+		/// <summary>Other body's velocity minus this body's.</summary>
+		public Vector3 relativeVelocity { get; internal set; }
+		public ContactPoint[] contacts { get; internal set; }
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+
+		static Dictionary<(Collider, Collider), bool> s_touching = new Dictionary<(Collider, Collider), bool>();
+
+		internal static void Reset()
+		{
+			gravity = new Vector3(0f, -9.81f, 0f);
+			s_touching.Clear();
+		}
+
+		static bool Live(Component c) { return !c.m_destroyed && c.m_gameObject.m_inScene && c.m_gameObject.activeInHierarchy; }
+
+		/// <summary>Moves the bodies (not those made this frame), then tests swept bounds pairwise.</summary>
+		internal static void Step(float dt)
+		{
+			List<Collider> colliders = new List<Collider>();
+			foreach (GameObject g in Engine.SceneObjects())
+				foreach (Component c in g.m_components)
+				{
+					if (c is Rigidbody rb && rb.m_createdFrame < Time.frameCount) rb.Integrate(dt);
+					else if (c is Collider col && col.m_enabled) colliders.Add(col);
+				}
+
+			int n = colliders.Count;
+			Bounds[] now = new Bounds[n], swept = new Bounds[n];
+			Rigidbody[] bodies = new Rigidbody[n];
+			for (int i = 0; i < n; i++)
+			{
+				Collider c = colliders[i];
+				bodies[i] = c.attachedRigidbody;
+				now[i] = c.WorldBounds();
+				swept[i] = now[i];
+				if (bodies[i] != null && c.m_hasPrev) swept[i].Encapsulate(c.m_prevBounds);
+			}
+
+			HashSet<(Collider, Collider)> seen = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < n; i++)
+				for (int j = i + 1; j < n; j++)
+				{
+					if (bodies[i] == null && bodies[j] == null) continue;
+					if (bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])) continue;
+					Collider a = colliders[i], b = colliders[j];
+					if (a.m_id > b.m_id) { Collider t = a; a = b; b = t; }
+					var key = (a, b);
+					bool overlap = swept[i].Intersects(swept[j]);
+					if (overlap)
+					{
+						seen.Add(key);
+						bool trigger = a.isTrigger || b.isTrigger;
+						if (s_touching.ContainsKey(key)) Notify(a, b, trigger, "Stay");
+						else { s_touching[key] = trigger; Notify(a, b, trigger, "Enter"); }
+					}
+					else if (s_touching.TryGetValue(key, out bool wasTrigger))
+					{
+						s_touching.Remove(key);
+						Notify(a, b, wasTrigger, "Exit");
+					}
+				}
+			// Pairs whose collider went away (destroyed, disabled, inactive) are dropped silently.
+			foreach (var key in new List<(Collider, Collider)>(s_touching.Keys))
+				if (!seen.Contains(key) && (!Live(key.Item1) || !Live(key.Item2) || !key.Item1.m_enabled || !key.Item2.m_enabled)) s_touching.Remove(key);
+
+			for (int i = 0; i < n; i++)
+			{
+				colliders[i].m_hasPrev = true;
+				colliders[i].m_prevBounds = colliders[i].WorldBounds();
+			}
+		}
+
+		static void Notify(Collider a, Collider b, bool trigger, string phase)
+		{
+			Deliver(a, b, trigger, phase);
+			Deliver(b, a, trigger, phase);
+		}
+
+		/// <summary>To the scripts on the collider's object, and on its rigidbody's object if that is another one.</summary>
+		static void Deliver(Collider self, Collider other, bool trigger, string phase)
+		{
+			if (!Live(self) || !Live(other)) return;
+			object arg = other;
+			if (!trigger)
+			{
+				Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
+				Vector3 vs = rs != null ? rs.m_velocity : Vector3.zero, vo = ro != null ? ro.m_velocity : Vector3.zero;
+				Vector3 p = other.ClosestPointOnBounds(self.transform.position);
+				arg = new Collision
+				{
+					collider = other,
+					relativeVelocity = vo - vs,
+					contacts = new[] { new ContactPoint { point = p, normal = (self.transform.position - p).normalized, thisCollider = self, otherCollider = other } }
+				};
+			}
+			string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+			self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+			Rigidbody body = self.attachedRigidbody;
+			if (body != null && !ReferenceEquals(body.gameObject, self.gameObject))
+				body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
