@@ -371,7 +371,7 @@ namespace UnityEngine
 				bool engine = t.Namespace == "UnityEngine";
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) continue;
 					if (!engine && ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || !UnitySerializable(f.FieldType))) continue;
 					f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
 				}
@@ -415,7 +415,7 @@ namespace UnityEngine
 
 		static bool PlainSerializable(Type t)
 		{
-			return t.IsClass && t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t)
+			return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t)
 				&& !(t.Namespace ?? "").StartsWith("System");
 		}
 
@@ -424,7 +424,7 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && UnitySerializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return UnitySerializable(t.GetGenericArguments()[0]);
-			if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
+			if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false);
 			return PlainSerializable(t);
 		}
 	}

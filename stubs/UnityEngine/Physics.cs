@@ -177,27 +177,37 @@ namespace UnityEngine
 
 		static bool Live(Component c) { return !c.m_destroyed && c.m_gameObject.m_inScene && c.m_gameObject.activeInHierarchy; }
 
-		/// <summary>Moves the bodies (not those made this frame), then tests swept bounds pairwise.</summary>
+		/// <summary>
+		/// Moves the bodies (not those made this frame), then tests bounds pairwise. A collider on a rigidbody uses
+		/// its swept bounds: the union of where it was at the end of the last step, before this step and after it.
+		/// </summary>
 		internal static void Step(float dt)
 		{
 			List<Collider> colliders = new List<Collider>();
+			List<Rigidbody> bodiesToMove = new List<Rigidbody>();
 			foreach (GameObject g in Engine.SceneObjects())
 				foreach (Component c in g.m_components)
 				{
-					if (c is Rigidbody rb && rb.m_createdFrame < Time.frameCount) rb.Integrate(dt);
+					if (c is Rigidbody rb && rb.m_createdFrame < Time.frameCount) bodiesToMove.Add(rb);
 					else if (c is Collider col && col.m_enabled) colliders.Add(col);
 				}
 
 			int n = colliders.Count;
-			Bounds[] now = new Bounds[n], swept = new Bounds[n];
+			Bounds[] swept = new Bounds[n];
 			Rigidbody[] bodies = new Rigidbody[n];
+			for (int i = 0; i < n; i++)
+			{
+				swept[i] = colliders[i].WorldBounds();
+				if (colliders[i].m_hasPrev) swept[i].Encapsulate(colliders[i].m_prevBounds);
+			}
+			foreach (Rigidbody rb in bodiesToMove) rb.Integrate(dt);
 			for (int i = 0; i < n; i++)
 			{
 				Collider c = colliders[i];
 				bodies[i] = c.attachedRigidbody;
-				now[i] = c.WorldBounds();
-				swept[i] = now[i];
-				if (bodies[i] != null && c.m_hasPrev) swept[i].Encapsulate(c.m_prevBounds);
+				Bounds now = c.WorldBounds();
+				if (bodies[i] != null) swept[i].Encapsulate(now);
+				else swept[i] = now;
 			}
 
 			HashSet<(Collider, Collider)> seen = new HashSet<(Collider, Collider)>();
