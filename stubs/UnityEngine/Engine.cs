@@ -373,15 +373,26 @@ namespace UnityEngine
 				{
 					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) continue;
 					if (!engine && ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || !UnitySerializable(f.FieldType))) continue;
-					f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
+					f.SetValue(dst, CloneValue(f.GetValue(src), f.FieldType, map, depth));
 				}
 			}
 			if (src is Behaviour sb) ((Behaviour)dst).m_enabled = sb.m_enabled;
 		}
 
-		static object CloneValue(object v, Dictionary<object, object> map, int depth)
+		/// <summary>
+		/// As Unity's serializer: Objects inside the copied tree are re-pointed, others kept; arrays, List&lt;T&gt; and
+		/// [Serializable] classes are copied deep; a null string, array, list or [Serializable] class comes out empty.
+		/// </summary>
+		static object CloneValue(object v, Type declared, Dictionary<object, object> map, int depth)
 		{
-			if (v == null) return null;
+			if (v == null)
+			{
+				if (declared == typeof(string)) return "";
+				if (declared.IsArray && declared.GetArrayRank() == 1) return Array.CreateInstance(declared.GetElementType(), 0);
+				if (declared.IsGenericType && declared.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(declared);
+				if (!PlainSerializable(declared) || depth > 7) return null;
+				v = Create(declared);
+			}
 			if (v is Object o)
 			{
 				object mapped;
@@ -392,25 +403,30 @@ namespace UnityEngine
 			if (v is Array a && t.GetArrayRank() == 1)
 			{
 				Array na = Array.CreateInstance(t.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), map, depth), i);
+				for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), t.GetElementType(), map, depth), i);
 				return na;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList nl = (IList)Activator.CreateInstance(t);
-				foreach (object e in (IList)v) nl.Add(CloneValue(e, map, depth));
+				foreach (object e in (IList)v) nl.Add(CloneValue(e, t.GetGenericArguments()[0], map, depth));
 				return nl;
 			}
 			if (PlainSerializable(t))
 			{
-				if (depth > 10) return null;
-				object n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-					? Activator.CreateInstance(t, true)
-					: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+				if (depth > 7) return null;
+				object n = Create(t);
 				CopyFields(v, n, map, depth + 1);
 				return n;
 			}
 			return v;
+		}
+
+		static object Create(Type t)
+		{
+			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		static bool PlainSerializable(Type t)
