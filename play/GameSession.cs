@@ -22,6 +22,8 @@ public class GameSession
 	public string LastMessage;
 
 	int m_exceptionsSeen;
+	int m_analyticsSeen;
+	int m_reviewsSeen;
 
 	static Dictionary<FieldInfo, object> s_statics;
 
@@ -37,6 +39,8 @@ public class GameSession
 		Screen.SetResolution(Width, Height, true);
 		SceneBuilder.Build();
 		m_exceptionsSeen = 0;
+		m_analyticsSeen = 0;
+		m_reviewsSeen = 0;
 
 		for (int i = 0; i < 10 / FrameTime; i++)
 		{
@@ -44,6 +48,7 @@ public class GameSession
 			LevelControllerScript level = Level;
 			if (level != null && level.GetCurrentState() == LevelControllerScript.State.Frontend && FindVisibleButton("Play") != null)
 			{
+				Settle(3.0f);
 				return true;
 			}
 		}
@@ -178,6 +183,32 @@ public class GameSession
 		return list;
 	}
 
+	/// <summary>
+	/// Calls that reached the analytics stand-in since the last call.
+	/// </summary>
+	public List<string> NewAnalytics()
+	{
+		List<string> list = new List<string>();
+		for (; m_analyticsSeen < FlurryAndroid.Calls.Count; m_analyticsSeen++)
+		{
+			list.Add(FlurryAndroid.Calls[m_analyticsSeen].ToString());
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Rating prompts asked of the rating stand-in since the last call.
+	/// </summary>
+	public List<string> NewRatingPrompts()
+	{
+		List<string> list = new List<string>();
+		for (; m_reviewsSeen < EtceteraAndroid.ReviewRequests.Count; m_reviewsSeen++)
+		{
+			list.Add(EtceteraAndroid.ReviewRequests[m_reviewsSeen].title);
+		}
+		return list;
+	}
+
 	static string FirstFrame(System.Exception e)
 	{
 		string trace = e.StackTrace ?? "";
@@ -208,44 +239,61 @@ public class GameSession
 	}
 
 	/// <summary>
-	/// The names of the buttons drawn in the last frame with their centre on screen, in draw order;
-	/// one drawn with its inactive texture is marked "(off)".
+	/// The names of the buttons drawn in the last frame with their centre on screen, in reading
+	/// order (top to bottom, left to right); one drawn with its inactive texture is marked "(off)".
 	/// </summary>
 	public List<string> VisibleButtons()
 	{
-		List<KeyValuePair<int, string>> found = new List<KeyValuePair<int, string>>();
+		List<KeyValuePair<Rect, string>> found = new List<KeyValuePair<Rect, string>>();
 		foreach (ObjectButtonScript b in Object.FindObjectsOfType(typeof(ObjectButtonScript)))
 		{
 			if (IsVisible(b))
 			{
 				UIElementScript ui = b.GetComponent<UIElementScript>();
 				bool off = b.inActiveTexture != null && b.inActiveTexture != b.activeTexture && ui.m_texture == b.inActiveTexture;
-				found.Add(new KeyValuePair<int, string>(DrawIndex(ui), b.m_buttonName + (off ? "(off)" : "")));
+				found.Add(new KeyValuePair<Rect, string>(ButtonRect(b), b.m_buttonName + (off ? "(off)" : "")));
 			}
 		}
-		found.Sort((a, b) => a.Key.CompareTo(b.Key));
-		List<string> names = new List<string>();
-		foreach (KeyValuePair<int, string> f in found)
-		{
-			names.Add(f.Value);
-		}
-		return names;
+		return InReadingOrder(found);
 	}
 
 	/// <summary>
-	/// The texts drawn in the last frame, in draw order, each once.
+	/// The texts drawn in the last frame with their centre on screen, in reading order, each once.
 	/// </summary>
 	public List<string> VisibleTexts()
 	{
-		List<string> texts = new List<string>();
+		List<KeyValuePair<Rect, string>> found = new List<KeyValuePair<Rect, string>>();
 		foreach (GUI.DrawRecord d in GUI.Drawn)
 		{
-			if (!string.IsNullOrEmpty(d.text) && OnScreen(d.position.center) && !texts.Contains(d.text))
+			if (!string.IsNullOrEmpty(d.text) && OnScreen(d.position.center))
 			{
-				texts.Add(d.text);
+				found.Add(new KeyValuePair<Rect, string>(d.position, d.text));
+			}
+		}
+		List<string> texts = new List<string>();
+		foreach (string t in InReadingOrder(found))
+		{
+			if (!texts.Contains(t))
+			{
+				texts.Add(t);
 			}
 		}
 		return texts;
+	}
+
+	static List<string> InReadingOrder(List<KeyValuePair<Rect, string>> items)
+	{
+		items.Sort((a, b) =>
+		{
+			int row = Mathf.RoundToInt(a.Key.center.y / 20.0f).CompareTo(Mathf.RoundToInt(b.Key.center.y / 20.0f));
+			return (row != 0) ? row : a.Key.center.x.CompareTo(b.Key.center.x);
+		});
+		List<string> list = new List<string>();
+		foreach (KeyValuePair<Rect, string> item in items)
+		{
+			list.Add(item.Value);
+		}
+		return list;
 	}
 
 	/// <summary>
@@ -292,6 +340,7 @@ public class GameSession
 		v["best"] = StatsManager.GetInstance().GetStatValue(StatId.HighestScoreInASingleGame).ToString();
 		WaveScript wave = (level.m_waveManager != null) ? level.m_waveManager.GetCurrentWave() : null;
 		v["wave"] = (wave != null) ? wave.m_name : "";
+		v["music"] = GameDataScript.GetInstance().GetMusicVolumePercentage() + "%";
 		return v;
 	}
 
@@ -330,13 +379,26 @@ public class GameSession
 		{
 			sb.AppendLine("mission: " + m);
 		}
+		sb.AppendLine("scenery: " + Scenery());
 		sb.AppendLine("texts: " + string.Join(" | ", VisibleTexts()));
 		sb.AppendLine("buttons: " + string.Join(" ", VisibleButtons()));
+		foreach (BannerBoatScript banner in Object.FindObjectsOfType(typeof(BannerBoatScript)))
+		{
+			string label = (banner.m_nameText != null) ? banner.m_nameText.text + " / " + banner.m_extraText.text : "";
+			sb.AppendLine("banner boat '" + label + "' at " + Vec(banner.transform.position));
+		}
+		foreach (IncidentalBaseScript incidental in Object.FindObjectsOfType(typeof(IncidentalBaseScript)))
+		{
+			sb.AppendLine(incidental.m_type + " at " + Vec(incidental.transform.position));
+		}
 		foreach (GameObjectScript gos in Object.FindObjectsOfType(typeof(GameObjectScript)))
 		{
-			if (gos is NutScript)
+			if (gos is NutScript && !gos.rigidbody.IsSleeping())
 			{
 				sb.AppendLine("stone in flight at " + Vec(gos.transform.position) + " velocity " + Vec(gos.rigidbody.velocity));
+			}
+			if (gos is NutScript)
+			{
 				continue;
 			}
 			BoatScript boat = gos as BoatScript;
@@ -350,6 +412,40 @@ public class GameSession
 			sb.Append(" screen ").Append(Mathf.RoundToInt(s.x)).Append(" ").Append(Mathf.RoundToInt(s.y)).AppendLine();
 		}
 		return sb.ToString().TrimEnd();
+	}
+
+	/// <summary>
+	/// The atmosphere, its music (and volume), and the scenery objects up, with the water pieces
+	/// the water option leaves.
+	/// </summary>
+	public string Scenery()
+	{
+		AtmosphereControllerScript atmosphere = Object.FindObjectOfType(typeof(AtmosphereControllerScript)) as AtmosphereControllerScript;
+		if (atmosphere == null)
+		{
+			return "";
+		}
+		StringBuilder sb = new StringBuilder(atmosphere.GetCurrentAtmosphere().m_atmosphereType.ToString());
+		foreach (AudioSource source in atmosphere.GetComponents<AudioSource>())
+		{
+			if (source.isPlaying && source.clip != null)
+			{
+				sb.Append(", music ").Append(source.clip.name).Append(" at ").Append(Mathf.RoundToInt(source.volume * 100)).Append("%");
+			}
+		}
+		foreach (BackgroundObjectScript bos in Object.FindObjectsOfType(typeof(BackgroundObjectScript)))
+		{
+			if (bos.name.Contains("Background") && bos.transform.parent == null)
+			{
+				sb.Append(", ").Append(bos.name).Append(" (");
+				for (int i = 0; i < bos.transform.childCount; i++)
+				{
+					sb.Append(i > 0 ? " " : "").Append(bos.transform.GetChild(i).name);
+				}
+				sb.Append(")");
+			}
+		}
+		return sb.ToString();
 	}
 
 	static string Vec(Vector3 p)

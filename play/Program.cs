@@ -142,6 +142,15 @@ public static class Program
 				Console.WriteLine("  buttons: " + string.Join(" ", after.Buttons));
 			}
 		}
+		List<string> analytics = session.NewAnalytics();
+		if (analytics.Count > 0)
+		{
+			Console.WriteLine("  analytics: " + string.Join(" ", analytics));
+		}
+		foreach (string title in session.NewRatingPrompts())
+		{
+			Console.WriteLine("  rating prompt: " + title);
+		}
 		foreach (string e in session.NewExceptions())
 		{
 			Console.WriteLine("  EXCEPTION " + e);

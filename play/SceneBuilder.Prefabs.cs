@@ -165,7 +165,9 @@ public static partial class SceneBuilder
 		AddType(BarrelRampType, Finish(barrel, BarrelRampType));
 
 		GameObject banner = Prefab("BannerBoat");
-		banner.AddComponent<BannerBoatScript>();
+		BannerBoatScript bb = banner.AddComponent<BannerBoatScript>();
+		bb.m_nameText = Child(banner, "NameText", 0.0f, 1.0f).AddComponent<TextMesh>();
+		bb.m_extraText = Child(banner, "ExtraText", 0.0f, 0.7f).AddComponent<TextMesh>();
 		AddType(ObjectType.BannerBoat, banner);
 	}
 

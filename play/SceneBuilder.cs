@@ -83,11 +83,11 @@ public static partial class SceneBuilder
 			Place(Marker(left, new Vector3(-6.0f, 0.0f, LaneZ(lane))));
 		}
 
-		Place(IncidentalMarker(IncidentalType.Bird, new Vector3(-4.5f, 3.0f, 14.0f)));
-		Place(IncidentalMarker(IncidentalType.Bird, new Vector3(4.5f, 3.0f, 14.0f)));
-		Place(IncidentalMarker(IncidentalType.BirdWaypoint, new Vector3(2.5f, 0.3f, 9.0f)));
-		Place(IncidentalMarker(IncidentalType.DragonFly, new Vector3(-3.0f, 1.0f, 2.0f)));
-		Place(IncidentalMarker(IncidentalType.DragonFly, new Vector3(3.0f, 1.0f, 4.0f)));
+		Place(IncidentalSpot(IncidentalType.Bird, new Vector3(-4.5f, 3.0f, 14.0f)));
+		Place(IncidentalSpot(IncidentalType.Bird, new Vector3(4.5f, 3.0f, 14.0f)));
+		Place(IncidentalSpot(IncidentalType.BirdWaypoint, new Vector3(2.5f, 0.3f, 9.0f)));
+		Place(IncidentalSpot(IncidentalType.DragonFly, new Vector3(-3.0f, 1.0f, 2.0f)));
+		Place(IncidentalSpot(IncidentalType.DragonFly, new Vector3(3.0f, 1.0f, 4.0f)));
 	}
 
 	public static float LaneZ(int lane)
@@ -103,7 +103,7 @@ public static partial class SceneBuilder
 		return go;
 	}
 
-	static GameObject IncidentalMarker(IncidentalType type, Vector3 position)
+	static GameObject IncidentalSpot(IncidentalType type, Vector3 position)
 	{
 		GameObject go = Prefab(type + "Marker");
 		go.transform.position = position;
@@ -143,7 +143,7 @@ public static partial class SceneBuilder
 			Aspect(1.2f, 1.45f, new Vector3(0.0f, 5.5f, -10.0f), 55.0f),
 			Aspect(1.45f, 1.9f, CameraPosition, 60.0f),
 		};
-		dm.m_defaultOptions = Options(true);
+		dm.m_defaultOptions = Quality(true);
 		// The one device profile: screens about 960 x 640 get fewer trail particles.
 		DeviceManagerScript.DeviceSettings profile = new DeviceManagerScript.DeviceSettings();
 		profile.deviceModels = new string[0];
@@ -154,7 +154,7 @@ public static partial class SceneBuilder
 		res.width = Range(900, 1100);
 		res.height = Range(600, 700);
 		profile.screenResolutions = new DeviceManagerScript.ScreenResMatch[] { res };
-		profile.options = Options(true);
+		profile.options = Quality(true);
 		profile.options.numTrailParticlesPercentage = 25;
 		dm.m_deviceSettings = new DeviceManagerScript.DeviceSettings[] { profile };
 		Place(device);
@@ -253,7 +253,7 @@ public static partial class SceneBuilder
 	/// The water starts off: the tags of the water-on objects are removed. SetWaterOption swaps the
 	/// "Wateron..." and "Offon..." entries.
 	/// </summary>
-	static DeviceManagerScript.DeviceOptions Options(bool reflections)
+	static DeviceManagerScript.DeviceOptions Quality(bool reflections)
 	{
 		DeviceManagerScript.DeviceOptions o = new DeviceManagerScript.DeviceOptions();
 		o.useReflections = reflections;
