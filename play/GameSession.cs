@@ -22,7 +22,6 @@ public class GameSession
 	public string LastMessage;
 
 	int m_exceptionsSeen;
-	int m_analyticsSeen;
 	int m_reviewsSeen;
 
 	static Dictionary<FieldInfo, object> s_statics;
@@ -39,7 +38,6 @@ public class GameSession
 		Screen.SetResolution(Width, Height, true);
 		SceneBuilder.Build();
 		m_exceptionsSeen = 0;
-		m_analyticsSeen = 0;
 		m_reviewsSeen = 0;
 
 		for (int i = 0; i < 10 / FrameTime; i++)
@@ -179,19 +177,6 @@ public class GameSession
 		{
 			System.Exception e = Engine.Exceptions[m_exceptionsSeen];
 			list.Add(e.GetType().Name + ": " + e.Message + " " + FirstFrame(e));
-		}
-		return list;
-	}
-
-	/// <summary>
-	/// Calls that reached the analytics stand-in since the last call.
-	/// </summary>
-	public List<string> NewAnalytics()
-	{
-		List<string> list = new List<string>();
-		for (; m_analyticsSeen < FlurryAndroid.Calls.Count; m_analyticsSeen++)
-		{
-			list.Add(FlurryAndroid.Calls[m_analyticsSeen].ToString());
 		}
 		return list;
 	}
@@ -382,6 +367,13 @@ public class GameSession
 		sb.AppendLine("scenery: " + Scenery());
 		sb.AppendLine("texts: " + string.Join(" | ", VisibleTexts()));
 		sb.AppendLine("buttons: " + string.Join(" ", VisibleButtons()));
+		int calls = FlurryAndroid.Calls.Count;
+		List<string> last = new List<string>();
+		for (int i = Mathf.Max(0, calls - 4); i < calls; i++)
+		{
+			last.Add(FlurryAndroid.Calls[i].ToString());
+		}
+		sb.AppendLine("analytics (last of " + calls + "): " + string.Join(" ", last));
 		foreach (BannerBoatScript banner in Object.FindObjectsOfType(typeof(BannerBoatScript)))
 		{
 			string label = (banner.m_nameText != null) ? banner.m_nameText.text + " / " + banner.m_extraText.text : "";
@@ -432,6 +424,10 @@ public class GameSession
 			{
 				sb.Append(", music ").Append(source.clip.name).Append(" at ").Append(Mathf.RoundToInt(source.volume * 100)).Append("%");
 			}
+		}
+		if (Object.FindObjectOfType(typeof(WhiteOutScreenScript)) != null)
+		{
+			sb.Append(", screen wipe up");
 		}
 		foreach (BackgroundObjectScript bos in Object.FindObjectsOfType(typeof(BackgroundObjectScript)))
 		{

@@ -63,7 +63,7 @@ public static class Program
 	static string Run(GameSession session, string command, string[] words)
 	{
 		float[] n = new float[words.Length - 1];
-		if (command != "tap")
+		if (command == "swipe" || command == "wait")
 		{
 			for (int i = 1; i < words.Length; i++)
 			{
@@ -141,11 +141,6 @@ public static class Program
 			{
 				Console.WriteLine("  buttons: " + string.Join(" ", after.Buttons));
 			}
-		}
-		List<string> analytics = session.NewAnalytics();
-		if (analytics.Count > 0)
-		{
-			Console.WriteLine("  analytics: " + string.Join(" ", analytics));
 		}
 		foreach (string title in session.NewRatingPrompts())
 		{

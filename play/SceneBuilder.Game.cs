@@ -252,8 +252,8 @@ public static partial class SceneBuilder
 			Atmos(AtmosphereType.SpringEvening, dusk, eveningMusic, "Evening", "EveningLake"),
 			Atmos(AtmosphereType.Bonus, noon, bonusMusic, "Day", "Lake"),
 			Steal(Atmos(AtmosphereType.PauseScreen, day, null, "", "KeepCurrent", "Pause")),
-			Steal(Atmos(AtmosphereType.GameOver, day, null, "", "KeepCurrent", "GameOver")),
-			Steal(Atmos(AtmosphereType.GameOverWithContinue, day, null, "", "KeepCurrent", "GameOver")),
+			Atmos(AtmosphereType.GameOver, day, menuMusic, "", "KeepCurrent", "GameOver"),
+			Atmos(AtmosphereType.GameOverWithContinue, day, menuMusic, "", "KeepCurrent", "GameOver"),
 			Atmos(AtmosphereType.ResultsPageStandard, day, menuMusic, "Day", "Lake"),
 			Atmos(AtmosphereType.ResultsPageMission, day, menuMusic, "Day", "Lake", "ResultsMissions"),
 			Atmos(AtmosphereType.ResultsPageScoreCountdown, day, menuMusic, "Day", "Lake", "ResultsCountdown"),
@@ -282,7 +282,7 @@ public static partial class SceneBuilder
 	}
 
 	/// <summary>
-	/// Pause and game over keep the music and the lighting of the game under them.
+	/// The pause screen keeps the music and the lighting of the game under it.
 	/// </summary>
 	static Atmosphere Steal(Atmosphere a)
 	{

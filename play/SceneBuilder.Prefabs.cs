@@ -66,7 +66,9 @@ public static partial class SceneBuilder
 		s_wipePrefab = Wipe();
 
 		s_birdPrefab = Prefab("Bird");
-		s_birdPrefab.AddComponent<IncidentalBirdScript>().m_type = IncidentalType.Bird;
+		IncidentalBirdScript bird = s_birdPrefab.AddComponent<IncidentalBirdScript>();
+		bird.m_type = IncidentalType.Bird;
+		bird.m_swoopAmplitudeMax = 2.0f;
 		s_dragonflyPrefab = Prefab("Dragonfly");
 		s_dragonflyPrefab.AddComponent<IncidentalDragonflyScript>().m_type = IncidentalType.DragonFly;
 		AnimationClip flap = new AnimationClip();

@@ -83,9 +83,10 @@ public static partial class SceneBuilder
 			Place(Marker(left, new Vector3(-6.0f, 0.0f, LaneZ(lane))));
 		}
 
-		Place(IncidentalSpot(IncidentalType.Bird, new Vector3(-4.5f, 3.0f, 14.0f)));
-		Place(IncidentalSpot(IncidentalType.Bird, new Vector3(4.5f, 3.0f, 14.0f)));
-		Place(IncidentalSpot(IncidentalType.BirdWaypoint, new Vector3(2.5f, 0.3f, 9.0f)));
+		// Birds come in from high on the far shore, perch on a post and fly off again.
+		Place(IncidentalSpot(IncidentalType.Bird, new Vector3(-4.5f, 5.0f, 16.0f)));
+		Place(IncidentalSpot(IncidentalType.Bird, new Vector3(4.5f, 5.0f, 16.0f)));
+		Place(IncidentalSpot(IncidentalType.BirdWaypoint, new Vector3(2.5f, 3.0f, 12.0f)));
 		Place(IncidentalSpot(IncidentalType.DragonFly, new Vector3(-3.0f, 1.0f, 2.0f)));
 		Place(IncidentalSpot(IncidentalType.DragonFly, new Vector3(3.0f, 1.0f, 4.0f)));
 	}
