@@ -183,7 +183,7 @@ public static partial class SceneBuilder
 		red.targetAmountForLevel = new int[] { 2, 3, 5, 8, 12 };
 		red.boatColourName = "Red";
 
-		MissionComboScript combo = Mission<MissionComboScript>(go, "Combo", "Sink 2 boats with one stone @ times", MissionScript.Difficulty.Medium);
+		MissionComboScript combo = Mission<MissionComboScript>(go, "Combo", "Two-boat throws: @", MissionScript.Difficulty.Medium);
 		combo.targetNumCombosForLevel = new int[] { 1, 2, 3, 5, 8 };
 
 		MissionSinkWithCurlScript curl = Mission<MissionSinkWithCurlScript>(go, "Curl", "Sink @ boats with a curled stone", MissionScript.Difficulty.Medium);

@@ -116,8 +116,9 @@ public static partial class SceneBuilder
 		Lib(bonus);
 
 		GameObject missed = ScreenRoot("TutorialScreenStoneMissed");
-		Text(missed, "MissedText", 0.5f, 0.3f, 0.8f, 0.12f, "Missed! Swipe faster and lower to skim.");
-		Button(missed, "TutorialMissedStoneResume", 0.5f, 0.6f, 0.2f, 0.1f, "OK");
+		// Off to the left: it stays up until tapped, over whatever screen comes next.
+		Text(missed, "MissedText", 0.2f, 0.47f, 0.36f, 0.08f, "Missed! Swipe faster and lower to skim.");
+		Button(missed, "TutorialMissedStoneResume", 0.08f, 0.55f, 0.12f, 0.08f, "OK");
 		Lib(missed);
 
 		Lib(PopupButton("SkipResultsButton", "SkipResultsButton", 0.88f, 0.9f, 0.16f, 0.09f, "Skip"));
