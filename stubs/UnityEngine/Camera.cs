@@ -1,7 +1,5 @@
-// Stand-in for Unity's Camera: a perspective (or orthographic) projection with real maths. Screen points are pixels
+// Stand-in for Unity's Camera: a perspective projection with real maths. Screen points are pixels
 // from the bottom-left; z is the depth along the camera's forward. No rendering.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -10,11 +8,7 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public bool orthographic = false;
-		public float orthographicSize = 5f;
-		public float depth = 0f;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public int cullingMask = -1;
 		/// <summary>Viewport rectangle in normalised screen coordinates.</summary>
 		public Rect rect = new Rect(0, 0, 1, 1);
 		internal float m_aspect = -1f;
@@ -24,7 +18,6 @@ namespace UnityEngine
 		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
 		/// <summary>Screen.width / Screen.height (of the viewport) unless set.</summary>
 		public float aspect { get { return m_aspect > 0f ? m_aspect : (float)pixelWidth / pixelHeight; } set { m_aspect = value; } }
-		public void ResetAspect() { m_aspect = -1f; }
 		public int pixelWidth { get { return Mathf.RoundToInt(Screen.width * rect.width); } }
 		public int pixelHeight { get { return Mathf.RoundToInt(Screen.height * rect.height); } }
 		public Rect pixelRect { get { return new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight); } }
@@ -42,19 +35,8 @@ namespace UnityEngine
 			}
 		}
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> l = new List<Camera>();
-				foreach (GameObject g in Engine.SceneObjects())
-					foreach (Component c in g.m_components) if (c is Camera cam && cam.m_enabled) l.Add(cam);
-				return l.ToArray();
-			}
-		}
-
-		// Half extents of the view at depth 1 (perspective) or absolute (orthographic).
-		float HalfHeight { get { return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
+		// Half height of the view at depth 1.
+		float HalfHeight { get { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
 
 		Vector3 ToCamera(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
 		Vector3 FromCamera(Vector3 local) { return transform.position + transform.rotation * local; }
@@ -63,14 +45,13 @@ namespace UnityEngine
 		{
 			Vector3 l = ToCamera(p);
 			float h = HalfHeight, w = h * aspect;
-			float d = orthographic || l.z == 0f ? 1f : l.z;
+			float d = l.z == 0f ? 1f : l.z;
 			return new Vector3((l.x / (d * w) + 1f) * 0.5f, (l.y / (d * h) + 1f) * 0.5f, l.z);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v)
 		{
 			float h = HalfHeight, w = h * aspect;
-			float d = orthographic ? 1f : v.z;
-			return FromCamera(new Vector3((v.x * 2f - 1f) * w * d, (v.y * 2f - 1f) * h * d, v.z));
+			return FromCamera(new Vector3((v.x * 2f - 1f) * w * v.z, (v.y * 2f - 1f) * h * v.z, v.z));
 		}
 		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
@@ -85,8 +66,7 @@ namespace UnityEngine
 		public Ray ViewportPointToRay(Vector3 v)
 		{
 			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-			Vector3 dir = orthographic ? transform.forward : near - transform.position;
-			return new Ray(near, dir);
+			return new Ray(near, near - transform.position);
 		}
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal string m_name = "";
 
 		public virtual string name { get { return m_name; } set { m_name = value; } }
-		public int GetInstanceID() { return m_id; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
 
@@ -45,7 +44,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, -1f); }
 		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object FindObjectOfType(Type type)
 		{
@@ -112,11 +110,6 @@ namespace UnityEngine
 		{
 			if (m_activeSelf == value) return;
 			m_activeSelf = value;
-			Engine.Refresh(this);
-		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in Engine.Subtree(m_transform)) t.m_gameObject.m_activeSelf = state;
 			Engine.Refresh(this);
 		}
 
@@ -200,11 +193,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform t in Engine.Subtree(m_transform))
-				if (t.m_gameObject.activeInHierarchy) t.m_gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
 
 		/// <summary>First active scene object with this name; a name with '/' is a path from a root.</summary>
 		public static GameObject Find(string name)
@@ -228,7 +216,6 @@ namespace UnityEngine
 			foreach (GameObject g in Engine.SceneObjects()) if (g.m_tag == tag) return g;
 			return null;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> l = new List<GameObject>();
@@ -279,7 +266,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -296,24 +282,11 @@ namespace UnityEngine
 				if (m_gameObject != null) Engine.RefreshComponent(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && m_gameObject.activeInHierarchy; } }
 	}
 
 	/// <summary>Scripts: the engine sends Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy and the physics messages by name.</summary>
-	public class MonoBehaviour : Behaviour
-	{
-		public bool useGUILayout = true;
-		public static void print(object message) { Debug.Log(message); }
-	}
+	public class MonoBehaviour : Behaviour { }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } public RequireComponent(Type t, Type t2) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string t) { } }
-	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string t) { } }
 }

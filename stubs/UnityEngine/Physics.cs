@@ -12,12 +12,9 @@ namespace UnityEngine
 		internal Vector3 m_angularVelocity;
 		public bool useGravity = true;
 		public bool isKinematic = false;
-		public float mass = 1f;
 		public float drag = 0f;
 		public float angularDrag = 0.05f;
-		public bool freezeRotation = false;
 		[NonSerialized] internal bool m_sleeping;
-		[NonSerialized] internal Vector3 m_force;
 
 		/// <summary>Setting a non-zero velocity wakes the body (as PhysX does).</summary>
 		public Vector3 velocity
@@ -38,32 +35,14 @@ namespace UnityEngine
 		public void WakeUp() { m_sleeping = false; }
 		public bool IsSleeping() { return m_sleeping; }
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			m_sleeping = false;
-			switch (mode)
-			{
-				case ForceMode.Force: m_force += force / mass; break;
-				case ForceMode.Acceleration: m_force += force; break;
-				case ForceMode.Impulse: m_velocity += force / mass; break;
-				case ForceMode.VelocityChange: m_velocity += force; break;
-			}
-		}
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion q) { transform.rotation = q; }
-
 		internal void Integrate(float dt)
 		{
-			Vector3 accel = m_force;
-			m_force = Vector3.zero;
 			if (isKinematic || m_sleeping || dt <= 0f) return;
-			if (useGravity) accel += Physics.gravity;
-			m_velocity += accel * dt;
+			if (useGravity) m_velocity += Physics.gravity * dt;
 			if (drag > 0f) m_velocity *= Mathf.Clamp01(1f - drag * dt);
 			Transform t = transform;
 			t.position += m_velocity * dt;
-			if (!freezeRotation && m_angularVelocity != Vector3.zero)
+			if (m_angularVelocity != Vector3.zero)
 			{
 				if (angularDrag > 0f) m_angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
 				t.rotation = Quaternion.AngleAxis(m_angularVelocity.magnitude * dt * Mathf.Rad2Deg, m_angularVelocity) * t.rotation;
@@ -94,11 +73,6 @@ namespace UnityEngine
 			return b;
 		}
 		internal virtual Bounds WorldBounds() { return BoxBounds(Vector3.zero, Vector3.one); }
-		public Vector3 ClosestPointOnBounds(Vector3 p)
-		{
-			Bounds b = bounds;
-			return Vector3.Max(b.min, Vector3.Min(b.max, p));
-		}
 	}
 
 	public class BoxCollider : Collider
@@ -120,35 +94,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		/// <summary>0 = X, 1 = Y, 2 = Z.</summary>
-		public int direction = 1;
-		internal override Bounds WorldBounds()
-		{
-			Vector3 size = Vector3.one * (2f * radius);
-			size[direction] = Mathf.Max(height, 2f * radius);
-			return BoxBounds(center, size);
-		}
-	}
-
 	/// <summary>Bounds from the mesh's bounds (a unit cube without a mesh).</summary>
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
 		public bool convex;
 		internal override Bounds WorldBounds() { return sharedMesh != null ? BoxBounds(sharedMesh.bounds.center, sharedMesh.bounds.size) : BoxBounds(Vector3.zero, Vector3.one); }
-	}
-
-	public struct ContactPoint
-	{
-		public Vector3 point;
-		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	/// <summary>What OnCollisionEnter/Stay/Exit receives: the other object.</summary>
@@ -160,7 +111,6 @@ namespace UnityEngine
 		public Transform transform { get { return collider.transform; } }
 		/// <summary>Other body's velocity minus this body's.</summary>
 		public Vector3 relativeVelocity { get; internal set; }
-		public ContactPoint[] contacts { get; internal set; }
 	}
 
 	public static class Physics
@@ -259,13 +209,7 @@ namespace UnityEngine
 			{
 				Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
 				Vector3 vs = rs != null ? rs.m_velocity : Vector3.zero, vo = ro != null ? ro.m_velocity : Vector3.zero;
-				Vector3 p = other.ClosestPointOnBounds(self.transform.position);
-				arg = new Collision
-				{
-					collider = other,
-					relativeVelocity = vo - vs,
-					contacts = new[] { new ContactPoint { point = p, normal = (self.transform.position - p).normalized, thisCollider = self, otherCollider = other } }
-				};
+				arg = new Collision { collider = other, relativeVelocity = vo - vs };
 			}
 			string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
 			self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);

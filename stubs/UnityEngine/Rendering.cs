@@ -16,33 +16,22 @@ namespace UnityEngine
 			if (!s_shaders.TryGetValue(name, out s) || s == null) s_shaders[name] = s = new Shader { m_name = name };
 			return s;
 		}
-		public static void SetGlobalFloat(string name, float value) { }
-		public static void SetGlobalColor(string name, Color value) { }
-		public static void SetGlobalTexture(string name, Texture value) { }
-		public static void SetGlobalVector(string name, Vector4 value) { }
 	}
 
 	public class Material : Object
 	{
 		public Shader shader;
-		public int renderQueue = 2000;
 		Dictionary<string, object> m_props = new Dictionary<string, object>();
 
 		public Material(Shader shader) { this.shader = shader; m_name = shader != null ? shader.name : ""; }
-		public Material(Material source) { CopyFrom(source); m_name = source.name; }
-		public Material(string contents) { shader = Shader.Find("Default"); }
-
-		void CopyFrom(Material m) { shader = m.shader; renderQueue = m.renderQueue; m_props = new Dictionary<string, object>(m.m_props); }
+		public Material(Material source) { shader = source.shader; m_props = new Dictionary<string, object>(source.m_props); m_name = source.name; }
 		internal override Object CloneAsset() { return new Material(this); }
-		public bool SetPass(int pass) { return true; }
-		public void CopyPropertiesFromMaterial(Material m) { m_props = new Dictionary<string, object>(m.m_props); }
 
 		T Get<T>(string name, T def) { object v; return m_props.TryGetValue(name, out v) && v is T t ? t : def; }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		/// <summary>True for "_Color" and "_MainTex" and for anything set.</summary>
 		public bool HasProperty(string name) { return name == "_Color" || name == "_MainTex" || m_props.ContainsKey(name); }
@@ -50,32 +39,24 @@ namespace UnityEngine
 		public void SetColor(string name, Color c) { m_props[name] = c; }
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetFloat(string name, float f) { m_props[name] = f; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
-		public void SetInt(string name, int v) { SetFloat(name, v); }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-		public void SetVector(string name, Vector4 v) { m_props[name] = v; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTexture(string name, Texture t) { m_props[name] = t; }
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_offset", Vector2.zero); }
 		public void SetTextureOffset(string name, Vector2 v) { m_props[name + "_ST_offset"] = v; }
-		public Vector2 GetTextureScale(string name) { return Get(name + "_ST_scale", Vector2.one); }
-		public void SetTextureScale(string name, Vector2 v) { m_props[name + "_ST_scale"] = v; }
+		public bool SetPass(int pass) { return true; }
 	}
 
 	/// <summary>Immediate-mode drawing: does nothing.</summary>
 	public static class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
+		public const int QUADS = 7;
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void TexCoord(Vector3 v) { }
-		public static void TexCoord2(float x, float y) { }
-		public static void Vertex(Vector3 v) { }
 		public static void Vertex3(float x, float y, float z) { }
 	}
 
@@ -90,9 +71,6 @@ namespace UnityEngine
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(string name, int width, int height) : base(name, width, height) { }
-		public void SetPixel(int x, int y, Color c) { }
-		public Color GetPixel(int x, int y) { return Color.white; }
-		public void Apply() { }
 	}
 
 	public class Font : Object
@@ -101,18 +79,12 @@ namespace UnityEngine
 		/// <summary>Pixel size of the placeholder font (used by GUIStyle.CalcSize when the style sets none).</summary>
 		public int fontSize = 16;
 		public Font() { }
-		public Font(string name) { m_name = name; }
-		public Font(string name, int fontSize) { m_name = name; this.fontSize = fontSize; }
+		public Font(string name, int fontSize = 16) { m_name = name; this.fontSize = fontSize; }
 	}
 
 	public class Mesh : Object
 	{
 		public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
-		public Vector3[] vertices = new Vector3[0];
-		public int[] triangles = new int[0];
-		public Vector2[] uv = new Vector2[0];
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
@@ -136,13 +108,9 @@ namespace UnityEngine
 	{
 		internal bool m_enabled = true;
 		public Material[] sharedMaterials = new Material[0];
-		public bool castShadows = true;
-		public bool receiveShadows = true;
-		public int sortingOrder;
 		[NonSerialized] bool m_instanced;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-		public bool isVisible { get { return m_enabled; } }
 
 		public Material sharedMaterial
 		{
@@ -176,18 +144,6 @@ namespace UnityEngine
 			}
 			set { sharedMaterials = (Material[])value.Clone(); m_instanced = true; }
 		}
-
-		/// <summary>A unit cube at the object, scaled and rotated.</summary>
-		public Bounds bounds
-		{
-			get
-			{
-				Transform t = transform;
-				Bounds b = new Bounds(t.TransformPoint(new Vector3(-0.5f, -0.5f, -0.5f)), Vector3.zero);
-				for (int i = 1; i < 8; i++) b.Encapsulate(t.TransformPoint(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)));
-				return b;
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -196,31 +152,20 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh;
 		public Transform[] bones = new Transform[0];
-		public bool updateWhenOffscreen;
 	}
-
-	public class LineRenderer : Renderer { }
-	public class TrailRenderer : Renderer { public float time = 5f; }
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Font font;
 		public int fontSize;
-		public float characterSize = 1f;
 		public Color color = Color.white;
-		public TextAnchor anchor = TextAnchor.UpperLeft;
-		public TextAlignment alignment = TextAlignment.Left;
 	}
-
-	public enum LightType { Spot, Directional, Point }
 
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
-		public LightType type = LightType.Point;
 	}
 
 	public class AudioClip : Object
@@ -235,10 +180,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		/// <summary>Clips given to PlayOneShot, in order.</summary>
 		[NonSerialized] public List<AudioClip> oneShots = new List<AudioClip>();
 		[NonSerialized] bool m_playing;
@@ -249,33 +191,21 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!m_playing) return false;
-				if (!loop && clip != null && clip.length > 0f && Time.unscaledTime - m_playStart >= clip.length / Mathf.Max(pitch, 0.01f)) m_playing = false;
+				if (m_playing && !loop && clip != null && clip.length > 0f && Time.unscaledTime - m_playStart >= clip.length) m_playing = false;
 				return m_playing;
 			}
 		}
-		public float time { get { return m_playing ? Time.unscaledTime - m_playStart : 0f; } set { } }
 
 		public void Play() { m_playing = true; m_playStart = Time.unscaledTime; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { m_playing = false; }
-		public void Pause() { m_playing = false; }
 		public void PlayOneShot(AudioClip c) { oneShots.Add(c); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { oneShots.Add(c); }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
-	}
-
 	public class AnimationClip : Object
 	{
-		public float length = 1f;
-		public WrapMode wrapMode;
 		public AnimationClip() { }
-		public AnimationClip(string name, float length = 1f) { m_name = name; this.length = length; }
+		public AnimationClip(string name) { m_name = name; }
 	}
 
 	[Serializable]
@@ -284,23 +214,15 @@ namespace UnityEngine
 		public string name;
 		public AnimationClip clip;
 		public bool enabled;
-		public float time;
-		public float speed = 1f;
-		public float weight;
-		public WrapMode wrapMode;
-		public float length { get { return clip != null ? clip.length : 0f; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
 
-	/// <summary>Holds clips and the playing state; nothing is animated.</summary>
+	/// <summary>Holds clips and which one is playing; nothing is animated.</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		public bool animatePhysics;
-		public WrapMode wrapMode;
 		public AnimationCullingType cullingType = AnimationCullingType.AlwaysAnimate;
 		List<AnimationState> m_states = new List<AnimationState>();
 
@@ -312,20 +234,16 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public int GetClipCount() { return m_states.Count; }
 		public void AddClip(AnimationClip c, string name)
 		{
 			AnimationState s = this[name];
 			if (s == null) m_states.Add(s = new AnimationState { name = name });
 			s.clip = c;
 		}
-		public void RemoveClip(string name) { m_states.RemoveAll(s => s.name == name); }
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
 		public bool isPlaying { get { foreach (AnimationState s in m_states) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string name)
 		{
 			AnimationState s = this[name];
@@ -333,44 +251,22 @@ namespace UnityEngine
 			if (s == null) return false;
 			foreach (AnimationState o in m_states) o.enabled = false;
 			s.enabled = true;
-			s.time = 0f;
 			return true;
 		}
-		public bool Play(string name, PlayMode mode) { return Play(name); }
-		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
-		public void Sample() { }
+		public void Stop() { foreach (AnimationState s in m_states) s.enabled = false; }
 		public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
 	}
 
-	/// <summary>Holds emission settings; no particles.</summary>
+	/// <summary>Holds its settings and a playing flag; no particles.</summary>
 	public class ParticleSystem : Component
 	{
 		public float emissionRate = 10f;
-		public bool enableEmission = true;
-		public bool loop = true;
-		public bool playOnAwake = true;
 		public float startLifetime = 5f;
-		public float startSpeed = 5f;
-		public float startSize = 1f;
-		public Color startColor = Color.white;
 		public float gravityModifier;
-		public float duration = 5f;
-		public int particleCount { get { return 0; } }
 		[NonSerialized] bool m_playing;
 		public bool isPlaying { get { return m_playing; } }
-		public bool isStopped { get { return !m_playing; } }
 		public void Play() { m_playing = true; }
-		public void Play(bool withChildren) { m_playing = true; }
 		public void Stop() { m_playing = false; }
-		public void Stop(bool withChildren) { m_playing = false; }
-		public void Pause() { m_playing = false; }
-		public void Clear() { }
-		public void Clear(bool withChildren) { }
-		public void Emit(int count) { }
 	}
 
 	/// <summary>Legacy particle emitter: holds its settings; no particles.</summary>
@@ -379,16 +275,6 @@ namespace UnityEngine
 		internal bool m_enabled = true;
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool emit = true;
-		public float minSize = 0.1f, maxSize = 0.1f;
-		public float minEnergy = 3f, maxEnergy = 3f;
-		public float minEmission = 50f, maxEmission = 50f;
 		public Vector3 worldVelocity;
-		public Vector3 localVelocity;
-		public Vector3 rndVelocity;
-		public bool useWorldSpace = true;
-		public int particleCount { get { return 0; } }
-		public void ClearParticles() { }
-		public void Emit() { }
-		public void Emit(int count) { }
 	}
 }

@@ -12,12 +12,9 @@ namespace UnityEngine
 		/// <summary>Scaled game time: advances by Time.deltaTime each frame.</summary>
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 
 		internal static void Advance(float dt)
 		{
@@ -34,7 +31,6 @@ namespace UnityEngine
 			deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 
@@ -44,7 +40,7 @@ namespace UnityEngine
 		static Vector3 s_mouse;
 		static Vector3 s_acceleration = new Vector3(0, 0, -1);
 		static bool[] s_held = new bool[3], s_prevHeld = new bool[3], s_down = new bool[3], s_up = new bool[3];
-		static HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_prevKeys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_prevKeys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>();
 
 		public static void SetMousePosition(Vector3 screenPixels) { s_mouse = screenPixels; }
 		public static void SetMouseButton(int button, bool held) { s_held[button] = held; }
@@ -60,9 +56,7 @@ namespace UnityEngine
 				s_prevHeld[i] = s_held[i];
 			}
 			s_keysDown.Clear();
-			s_keysUp.Clear();
 			foreach (KeyCode k in s_keys) if (!s_prevKeys.Contains(k)) s_keysDown.Add(k);
-			foreach (KeyCode k in s_prevKeys) if (!s_keys.Contains(k)) s_keysUp.Add(k);
 			s_prevKeys = new HashSet<KeyCode>(s_keys);
 		}
 
@@ -71,7 +65,7 @@ namespace UnityEngine
 			s_mouse = Vector3.zero;
 			s_acceleration = new Vector3(0, 0, -1);
 			for (int i = 0; i < 3; i++) s_held[i] = s_prevHeld[i] = s_down[i] = s_up[i] = false;
-			s_keys.Clear(); s_prevKeys.Clear(); s_keysDown.Clear(); s_keysUp.Clear();
+			s_keys.Clear(); s_prevKeys.Clear(); s_keysDown.Clear();
 		}
 
 		/// <summary>Pixels, origin bottom-left.</summary>
@@ -80,59 +74,40 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return s_prevHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return s_down[button]; }
 		public static bool GetMouseButtonUp(int button) { return s_up[button]; }
-		public static bool GetKey(KeyCode key) { return s_prevKeys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
-		public static bool anyKey { get { return s_prevKeys.Count > 0 || s_prevHeld[0] || s_prevHeld[1] || s_prevHeld[2]; } }
-		public static bool anyKeyDown { get { return s_keysDown.Count > 0 || s_down[0] || s_down[1] || s_down[2]; } }
-		public static int touchCount { get { return 0; } }
-		public static bool multiTouchEnabled = false;
 	}
 
 	public static class Screen
 	{
 		public static int width { get; private set; } = 960;
 		public static int height { get; private set; } = 640;
-		public static bool fullScreen = true;
-		public static float dpi = 160f;
-		public static int sleepTimeout = -2;
-		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 
 		public static void SetResolution(int w, int h, bool fullscreen)
 		{
 			width = w;
 			height = h;
-			fullScreen = fullscreen;
 		}
 		/// <summary>Only the current resolution.</summary>
-		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution[] resolutions { get { return new[] { new Resolution { width = width, height = height, refreshRate = 60 } }; } }
 
-		internal static void Reset() { SetResolution(960, 640, true); orientation = ScreenOrientation.LandscapeLeft; }
+		internal static void Reset() { SetResolution(960, 640, true); }
 	}
 
 	public static class Application
 	{
-		/// <summary>The last LoadLevel request (one scene here: nothing is reloaded).</summary>
+		/// <summary>The last LoadLevel(int) request (one scene here: nothing is reloaded).</summary>
 		public static int loadedLevel { get; private set; }
-		public static string loadedLevelName { get { return "Level" + loadedLevel; } }
+		/// <summary>The last LoadLevel(string) request, else null.</summary>
+		public static string loadedLevelName { get; private set; }
 		public static int levelCount { get { return 1; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static int targetFrameRate = -1;
-		public static bool runInBackground = false;
-		public static string persistentDataPath { get { return System.IO.Path.GetTempPath(); } }
 		/// <summary>URLs given to OpenURL, in order.</summary>
 		public static List<string> OpenedURLs = new List<string>();
-		public static bool QuitRequested { get; private set; }
 
 		public static void LoadLevel(int index) { loadedLevel = index; }
-		public static void LoadLevel(string name) { Debug.Log("LoadLevel(" + name + ")"); }
+		public static void LoadLevel(string name) { loadedLevelName = name; }
 		public static void OpenURL(string url) { OpenedURLs.Add(url); }
-		public static void Quit() { QuitRequested = true; }
 
-		internal static void Reset() { loadedLevel = 0; OpenedURLs.Clear(); QuitRequested = false; targetFrameRate = -1; }
+		internal static void Reset() { loadedLevel = 0; loadedLevelName = null; OpenedURLs.Clear(); }
 	}
 
 	public static class Handheld
@@ -145,20 +120,15 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Stand-in Device"; } }
-		public static string deviceName { get { return "stand-in"; } }
-		public static string deviceUniqueIdentifier { get { return "0000"; } }
 		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
 		public static string processorType { get { return "stand-in CPU"; } }
 		public static string graphicsDeviceName { get { return "stand-in GPU"; } }
-		public static int systemMemorySize { get { return 1024; } }
-		public static int graphicsMemorySize { get { return 256; } }
 	}
 
 	/// <summary>Nothing is printed: lines are kept in Messages (last 500), prefixed "Log: ", "Warning: ", "Error: " or "Exception: ".</summary>
 	public static class Debug
 	{
 		public static List<string> Messages = new List<string>();
-		public static bool isDebugBuild { get { return true; } }
 
 		static void Add(string line)
 		{
@@ -175,17 +145,10 @@ namespace UnityEngine
 		public static void LogException(Exception e, Object context) { LogException(e); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-		public static void Break() { }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		LeftShift = 304, LeftControl = 306, Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32
 	}
 }

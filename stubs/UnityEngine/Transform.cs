@@ -35,16 +35,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 
-		public Matrix4x4 localToWorldMatrix
-		{
-			get
-			{
-				Matrix4x4 m = Matrix4x4.TRS(m_localPosition, m_localRotation, m_localScale);
-				return m_parent == null ? m : m_parent.localToWorldMatrix * m;
-			}
-		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
@@ -61,16 +51,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-		public Vector3 TransformVector(Vector3 v)
-		{
-			Vector3 r = m_localRotation * Vector3.Scale(m_localScale, v);
-			return m_parent == null ? r : m_parent.TransformVector(r);
-		}
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			Vector3 q = m_parent == null ? v : m_parent.InverseTransformVector(v);
-			return Div(Quaternion.Inverse(m_localRotation) * q, m_localScale);
-		}
 
 		static Vector3 Div(Vector3 a, Vector3 b)
 		{
@@ -158,7 +138,6 @@ namespace UnityEngine
 			for (Transform t = this; t != null; t = t.m_parent) if (ReferenceEquals(t, parent)) return true;
 			return false;
 		}
-		public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.parent = null; }
 
 		/// <summary>A direct child by name, or a path "a/b" down the hierarchy (inactive children included).</summary>
 		public Transform Find(string name)
