@@ -56,7 +56,7 @@ namespace UnityEngine
 				if (g.m_inScene && !g.m_destroyed)
 					foreach (Component c in g.m_components.ToArray())
 						if (c.m_awoken) Send(c, "OnDestroy", null);
-			foreach (GameObject g in all)
+			foreach (GameObject g in s_objects.ToArray())
 			{
 				g.m_destroyed = true;
 				foreach (Component c in g.m_components) c.m_destroyed = true;
@@ -117,17 +117,20 @@ namespace UnityEngine
 			if (!(c is MonoBehaviour)) return false;
 			MethodInfo m = FindMessage(c.GetType(), name);
 			if (m == null) return false;
-			ParameterInfo[] ps = m.GetParameters();
-			object[] args = null;
-			if (ps.Length == 1)
+			try
 			{
-				Type pt = ps[0].ParameterType;
-				object a = arg;
-				if (a == null) a = pt.IsValueType ? Activator.CreateInstance(pt) : null;
-				else if (!pt.IsInstanceOfType(a) && a is IConvertible && typeof(IConvertible).IsAssignableFrom(pt)) a = Convert.ChangeType(a, pt);
-				args = new[] { a };
+				ParameterInfo[] ps = m.GetParameters();
+				object[] args = null;
+				if (ps.Length == 1)
+				{
+					Type pt = ps[0].ParameterType;
+					object a = arg;
+					if (a == null) a = pt.IsValueType ? Activator.CreateInstance(pt) : null;
+					else if (!pt.IsInstanceOfType(a) && a is IConvertible && typeof(IConvertible).IsAssignableFrom(pt)) a = Convert.ChangeType(a, pt);
+					args = new[] { a };
+				}
+				m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
 			}
-			try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null); }
 			catch (Exception e) { Report(e); }
 			return true;
 		}

@@ -194,14 +194,15 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-		/// <summary>First active scene object with this name; a name with '/' is a path from a root.</summary>
+		/// <summary>First active scene object with this name; a name with '/' is a path ("/a/b" from a root).</summary>
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
 			{
+				bool rooted = name.StartsWith("/");
 				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
 				foreach (GameObject g in Engine.SceneObjects())
-					if (g.m_transform.m_parent == null && g.name == parts[0])
+					if ((!rooted || g.m_transform.m_parent == null) && g.name == parts[0])
 					{
 						Transform t = g.m_transform.Find(parts[1]);
 						if (t != null && t.m_gameObject.activeInHierarchy) return t.m_gameObject;
