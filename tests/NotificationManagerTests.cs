@@ -20,7 +20,7 @@ public class NotificationManagerTests
 		{
 			GameObject text = new GameObject(name);
 			text.transform.parent = boxPrefab.transform;
-			text.AddComponent<UIElementScript>();
+			text.AddComponent<UIElementScript>().m_keepAspectRatio = false;
 		}
 		NotificationManager notifications = new GameObject("Notifications").AddComponent<NotificationManager>();
 		notifications.m_messageBoxPrefab = boxPrefab;
@@ -31,6 +31,7 @@ public class NotificationManagerTests
 
 		notifications.CloseMessageBox(first);
 		Engine.RunFrame(0.1f);
+		Assert.Empty(Engine.Exceptions);
 		Assert.True(notifications.IsShowingMessageBox());
 		MessageBoxScript[] open = Object.FindObjectsOfType(typeof(MessageBoxScript)) as MessageBoxScript[];
 		Assert.Single(open);
@@ -38,5 +39,39 @@ public class NotificationManagerTests
 
 		notifications.CloseMessageBox(second);
 		Assert.False(notifications.IsShowingMessageBox());
+	}
+
+	[Fact]
+	public void AdvertsComeOnlyWhileActiveOnceEveryInterval()
+	{
+		Engine.Reset();
+		new GameObject("Analytics").AddComponent<AnalyticsManager>();
+		NotificationManager notifications = new GameObject("Notifications").AddComponent<NotificationManager>();
+		notifications.m_timeBetweenAdverts = 1.0f;
+
+		RunFrames(12);
+		Assert.Equal(0, AdvertsFetched());
+
+		// Each fetch fails on the next frame, and the wait starts again from then.
+		notifications.Activate(true);
+		RunFrames(10);
+		Assert.Equal(2, AdvertsFetched());
+
+		notifications.Activate(false);
+		RunFrames(12);
+		Assert.Equal(2, AdvertsFetched());
+	}
+
+	static void RunFrames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Engine.RunFrame(0.25f);
+		}
+	}
+
+	static int AdvertsFetched()
+	{
+		return FlurryAndroid.Calls.FindAll(c => c.call == "fetchAdsForSpace").Count;
 	}
 }
