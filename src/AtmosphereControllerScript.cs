@@ -315,8 +315,8 @@ public class AtmosphereControllerScript : MonoBehaviour
 		{
 			AudioSource[] audioSources = GetComponents<AudioSource>();
 			
-			audioSources[m_currentAudioSource].volume = m_masterVolumeFraction;
 			audioSources[m_nextAudioSource].volume = 0.0f;
+			audioSources[m_currentAudioSource].volume = m_masterVolumeFraction;
 		}
 	}
 	

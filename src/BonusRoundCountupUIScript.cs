@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the duck count and, via a coin shower, counts it down to zero while adding one coin per
-/// particle.
+/// Shows the duck count and, via a coin shower, counts it down to zero while adding each particle's
+/// share of the coins.
 /// </summary>
 public class BonusRoundCountupUIScript : MonoBehaviour
 {
@@ -119,7 +119,6 @@ public class BonusRoundCountupUIScript : MonoBehaviour
         m_numDucksSunk = Mathf.Max(m_numDucksSunk, 0);
 
         GetTextElement().SetText(m_numDucksSunk.ToString());
-        // One coin is added per callback, whatever decrementAmount is.
-        LevelControllerScript.GetInstance().IncrementCoinTotal(1);
+        LevelControllerScript.GetInstance().IncrementCoinTotal(decrementAmount);
     }
 }

@@ -33,7 +33,7 @@ public class CelebrateRankUIScript : MonoBehaviour
     void Start()
     {
         m_skipButton = UIHelperScript.GetButtonGlobal("SkipResultsButton");
-        m_skipButton.onPressedDelegate += OnButtonPressed;
+        if (m_skipButton != null) m_skipButton.onPressedDelegate += OnButtonPressed;
 
         int totalScore = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
         currentRank = RankManagerScript.Get().GetCurrentRank(totalScore);

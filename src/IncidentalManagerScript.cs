@@ -125,7 +125,7 @@ public class IncidentalManagerScript : MonoBehaviour
 			newIncidental.transform.position = v;
 
 			Vector3 v2 = Vector3.zero - v;
-			transform.rotation = Quaternion.LookRotation(v2.normalized, Vector3.up);
+			newIncidental.transform.rotation = Quaternion.LookRotation(v2.normalized, Vector3.up);
 
 			script.SetExpireCallback(new IncidentalBaseScript.IncidentalExpireCallback(OnIncidentalExpired));
 

@@ -832,6 +832,7 @@ public class LevelControllerScript : MonoBehaviour
 			case State.PauseScreen:
 			{
 				mMissionListHudPopup.TakeOff();
+				mInGameTimeScalar = 1.0f;
 			}
 			break;
 
@@ -911,7 +912,7 @@ public class LevelControllerScript : MonoBehaviour
 					GameObject coinShower = (GameObject)Instantiate(m_coinUISpawnerPrefab);
 					m_coinShowerUI = coinShower.GetComponent<ParticleCounterScript>();
 
-					Vector2 startPos = new Vector2(Screen.width / 2, Screen.height / 2);
+					Vector2 startPos = new Vector2(0.5f, 0.5f);
 					m_coinShowerUI.m_startPosition = startPos;
 					m_coinShowerUI.m_numParticles = 50;
 					m_coinShowerUI.m_onParticleSpawnedDelegate += IncrementCoinTotal;

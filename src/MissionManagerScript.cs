@@ -540,7 +540,7 @@ public class MissionManagerScript : MonoBehaviour
 			
 			if( mission.m_diffcult == difficulty )
 			{
-				return i;
+				return (m_activeMissions.Count == 1) ? 1 : i;
 			}
 		}
 		// default to 1 if not found

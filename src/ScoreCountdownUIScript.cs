@@ -62,7 +62,7 @@ public class ScoreCountdownUIScript : MonoBehaviour
 		this.UpdateScoreTotal(instance.GetScoreLeftToBank());
 		this.m_currentXP = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
 		this.currentRank = RankManagerScript.Get().GetCurrentRank(this.m_currentXP);
-		this.nextRank = RankManagerScript.Get().GetNextRank(this.m_currentXP);
+		this.nextRank = RankManagerScript.Get().GetNextRank(this.currentRank);
 		this.timeTillNextDecrement = 2f;
 		this.UpdateRankText(this.currentRank.m_name);
 		this.UpdateProgressBar();
@@ -284,7 +284,7 @@ public class ScoreCountdownUIScript : MonoBehaviour
 	private void OnNewRank()
 	{
 		this.currentRank = RankManagerScript.Get().GetCurrentRank(this.m_currentXP);
-		this.nextRank = RankManagerScript.Get().GetNextRank(this.m_currentXP);
+		this.nextRank = RankManagerScript.Get().GetNextRank(this.currentRank);
 		AnalyticsManager.GetInstance().LogEventWithData<string>("AchievedRank", "Name", this.currentRank.m_name);
 		this.UpdateRankText(this.currentRank.m_name);
 		AudioSource component = base.transform.FindChild("RankText").audio;

@@ -59,9 +59,7 @@ public class ScoreResultsUIScript : MonoBehaviour
 		int num = statValue + LevelControllerScript.GetInstance().GetScoreLeftToBank();
 		RankManagerScript.Rank rank = RankManagerScript.Get().GetCurrentRank(statValue);
 		int num2 = 0;
-		// Strictly greater: a total exactly equal to a rank's total does not earn its coins here,
-		// unlike the countdown screen, which uses >=.
-		while (rank != null && num > rank.GetTotal())
+		while (rank != null && num >= rank.GetTotal())
 		{
 			num2 += rank.m_coinReward;
 			rank = RankManagerScript.Get().GetNextRank(rank);

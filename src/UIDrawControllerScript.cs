@@ -76,8 +76,8 @@ public class UIDrawControllerScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Picks the largest size strictly below wantedSize. An exact match is taken only if nothing
-	/// smaller exists. For example, wanting 24 from sizes 20, 24 and 32 gives 20. Needs
+	/// Picks the largest size not above wantedSize, so an exact match wins. If every size is larger,
+	/// the first one listed is used. For example, wanting 24 from sizes 20, 24 and 32 gives 24. Needs
 	/// CacheFontMap to have set m_currentFontSet.
 	/// </summary>
 	public Font GetFont(int wantedSize)
@@ -87,7 +87,7 @@ public class UIDrawControllerScript : MonoBehaviour
 		foreach(DynamicFont d in m_currentFontSet)
 		{
 			int dd = wantedSize - d.size ;
-			if (dd > 0)
+			if (dd >= 0)
 			{
 				if (dd < best)
 				{

@@ -32,9 +32,8 @@ public class WhiteOutScreenScript : MonoBehaviour
 			BackgroundObjectScript[] allChildren = GetComponentsInChildren<BackgroundObjectScript>();
 			foreach(BackgroundObjectScript bos in allChildren)
 			{
-				// This compares against this WhiteOutScreenScript component, so the
-				// BackgroundObjectScript on this same object also receives random timings.
-				if(bos != this)
+				// Skips the BackgroundObjectScript on this object, so only child pieces get random timings.
+				if(bos != m_bos)
 				{
                     BackgroundObjectScript.AnimationParams animIn = new BackgroundObjectScript.AnimationParams();
                     BackgroundObjectScript.AnimationParams animOut = new BackgroundObjectScript.AnimationParams();
