@@ -145,7 +145,7 @@ public class GameSession
 	/// then lifts. bend bows the path sideways by that many pixels at its middle (a curved swipe;
 	/// positive bows to the left of the direction of the drag).
 	/// </summary>
-	public void Swipe(float x0, float y0, float x1, float y1, float seconds, float bend)
+	public void Swipe(float x0, float y0, float x1, float y1, float seconds = 0.3f, float bend = 0.0f)
 	{
 		int steps = Mathf.Max(2, Mathf.RoundToInt(seconds / FrameTime));
 		Vector2 from = new Vector2(x0, y0);

@@ -240,12 +240,13 @@ public static partial class SceneBuilder
 	{
 		GameObject box = ScreenRoot("MessageBox");
 		box.AddComponent<MessageBoxScript>();
-		UIElementScript panel = UI(Child(box, "bgmask", 0.0f, 0.0f), 0.5f, 0.5f, 0.7f, 0.6f, "", s_panel);
+		// Between the rows of the screens it can come over (menu, upgrades, game over).
+		UIElementScript panel = UI(Child(box, "bgmask", 0.0f, 0.0f), 0.5f, 0.4f, 0.7f, 0.36f, "", s_panel);
 		panel.m_drawOrder = UIElementScript.DrawOrder.PostWipeBack;
-		Text(box, "MessageBoxTitle", 0.5f, 0.3f, 0.6f, 0.1f, "").m_drawOrder = UIElementScript.DrawOrder.PostWipe;
-		Text(box, "MessageBoxBody", 0.5f, 0.48f, 0.6f, 0.2f, "").m_drawOrder = UIElementScript.DrawOrder.PostWipe;
-		Button(box, "AcceptButton", 0.35f, 0.7f, 0.2f, 0.1f, "OK").GetComponent<UIElementScript>().m_drawOrder = UIElementScript.DrawOrder.PostWipeFront;
-		Button(box, "CancelButton", 0.65f, 0.7f, 0.2f, 0.1f, "Cancel").GetComponent<UIElementScript>().m_drawOrder = UIElementScript.DrawOrder.PostWipeFront;
+		Text(box, "MessageBoxTitle", 0.5f, 0.28f, 0.6f, 0.08f, "").m_drawOrder = UIElementScript.DrawOrder.PostWipe;
+		Text(box, "MessageBoxBody", 0.5f, 0.39f, 0.6f, 0.12f, "").m_drawOrder = UIElementScript.DrawOrder.PostWipe;
+		Button(box, "AcceptButton", 0.5f, 0.51f, 0.16f, 0.06f, "OK").GetComponent<UIElementScript>().m_drawOrder = UIElementScript.DrawOrder.PostWipeFront;
+		Button(box, "CancelButton", 0.72f, 0.51f, 0.16f, 0.06f, "Cancel").GetComponent<UIElementScript>().m_drawOrder = UIElementScript.DrawOrder.PostWipeFront;
 		return box;
 	}
 
