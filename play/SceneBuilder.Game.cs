@@ -160,8 +160,11 @@ public static partial class SceneBuilder
 	}
 
 	/// <summary>
-	/// The missions, in component order (their saved index order): three Easy, three Medium, two
-	/// Hard, every mission script at least once, and the tutorial's own mission.
+	/// The missions, every mission script at least once, in component order, which gives their
+	/// saved indices: 0 SinkBoats, 1 ReachScore, 2 SinkRed (Easy); 3 Combo, 4 Curl (kept across
+	/// games), 5 SingleStone (Medium); 6 ReachWave, 7 SinkWooden (kept across games) (Hard); then
+	/// the tutorial's own "TutorialSinkBoats". A game picks one per difficulty at random among the
+	/// least completed, unless PlayerPrefs "ActiveMission:Easy" (Medium, Hard) names an index.
 	/// </summary>
 	static void AddMissions(GameObject go)
 	{

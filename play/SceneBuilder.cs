@@ -163,7 +163,9 @@ public static partial class SceneBuilder
 		Place(Single<AnalyticsManager>("AnalyticsManager"));
 
 		GameObject notes = Prefab("NotificationManager");
-		notes.AddComponent<NotificationManager>().m_messageBoxPrefab = s_messageBoxPrefab;
+		NotificationManager nm = notes.AddComponent<NotificationManager>();
+		nm.m_messageBoxPrefab = s_messageBoxPrefab;
+		nm.m_timeBetweenAdverts = 30.0f;
 		Place(notes);
 
 		GameObject store = Prefab("PurchasingManager");
