@@ -33,13 +33,13 @@ public static class Program
 		while ((line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0 || words[0].StartsWith("#"))
+			if (words.Length == 0)
 			{
 				continue;
 			}
 			Console.WriteLine("> " + line.Trim());
 			string command = words[0].ToLowerInvariant();
-			if (command == "quit" || command == "exit")
+			if (command == "quit")
 			{
 				break;
 			}
