@@ -1,7 +1,8 @@
 // Stand-in for PurchasingManager, the game's door to app-store billing; billing is not rebuilt.
 // The products are the price texts set in the Inspector, product data counts as received and
 // payments as allowed, and every purchase ends unpaid on the next frame. Only a test's own call to
-// ApproveNextPurchase makes a purchase end paid.
+// ApproveNextPurchase makes a purchase end paid, and only a test's own call to SetStoreAnswers makes
+// the store report no product data or no payments.
 using UnityEngine;
 
 public class PurchasingManager : MonoBehaviour
@@ -13,6 +14,8 @@ public class PurchasingManager : MonoBehaviour
 	private PurchaseCompleteCallback m_pendingCallback;
 	private int m_pendingProduct = -1;
 	private bool m_approveNextPurchase = false;
+	private bool m_hasReceivedProductData = true;
+	private bool m_canMakePayments = true;
 
 	public int GetNumProducts()
 	{
@@ -26,12 +29,21 @@ public class PurchasingManager : MonoBehaviour
 
 	public bool HasReceivedProductData()
 	{
-		return true;
+		return m_hasReceivedProductData;
 	}
 
 	public bool CanMakePayments()
 	{
-		return true;
+		return m_canMakePayments;
+	}
+
+	/// <summary>
+	/// For tests only: what the store answers about its product data and the account's payments.
+	/// </summary>
+	public void SetStoreAnswers(bool hasReceivedProductData, bool canMakePayments)
+	{
+		m_hasReceivedProductData = hasReceivedProductData;
+		m_canMakePayments = canMakePayments;
 	}
 
 	/// <summary>
