@@ -27,15 +27,15 @@ public class GameSession
 	static Dictionary<FieldInfo, object> s_statics;
 
 	/// <summary>
-	/// Starts the game as a fresh process would, and runs it until the menu is up. Returns false if
-	/// the menu did not come up within 10 seconds.
+	/// Starts the game as a fresh process would, on a screen of the given size, and runs it until
+	/// the menu is up. Returns false if the menu did not come up within 10 seconds.
 	/// </summary>
-	public bool Start()
+	public bool Start(int width = Width, int height = Height)
 	{
 		ResetGameStatics();
 		Engine.Reset();
 		Random.InitState(Seed);
-		Screen.SetResolution(Width, Height, true);
+		Screen.SetResolution(width, height, true);
 		SceneBuilder.Build();
 		m_exceptionsSeen = 0;
 		m_reviewsSeen = 0;

@@ -105,18 +105,11 @@ public class UiTests
 	}
 
 	/// <summary>
-	/// The game built and run to its menu as GameSession.Start does, on a screen of another size.
+	/// The game run to its menu on a screen of another size.
 	/// </summary>
 	static void StartAt(int width, int height)
 	{
-		typeof(GameSession).GetMethod("ResetGameStatics", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		Engine.Reset();
-		Random.InitState(GameSession.Seed);
-		Screen.SetResolution(width, height, true);
-		SceneBuilder.Build();
-		GameSession game = new GameSession();
-		Assert.True(game.WaitUntil(() => game.Level != null && game.State() == LevelControllerScript.State.Frontend && game.FindVisibleButton("Play") != null, 10.0f));
-		game.Settle(3.0f);
+		Assert.True(new GameSession().Start(width, height), "the menu did not come up");
 	}
 
 	/// <summary>
