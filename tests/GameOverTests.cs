@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using State = LevelControllerScript.State;
+
+/// <summary>
+/// The game over screen once the stones are gone: Continue for coins, or Finish.
+/// </summary>
+public class GameOverTests
+{
+	/// <summary>
+	/// Slow swipes, which sink the stone at once, until the game is over.
+	/// </summary>
+	static void ThrowAwayStones(GameSession game)
+	{
+		for (int i = 0; i < 10 && game.State() == State.Playing; i++)
+		{
+			game.WaitUntil(() => game.StoneOnScreen().HasValue || game.State() != State.Playing, 5.0f);
+			Vector3? stone = game.StoneOnScreen();
+			if (stone.HasValue)
+			{
+				game.Swipe(stone.Value.x, stone.Value.y, stone.Value.x, stone.Value.y + 150.0f, 0.5f);
+			}
+			game.Wait(2.0f);
+		}
+		Assert.Equal(State.GameOverWithContinue, game.State());
+		Assert.Equal("0", game.Values()["stones"]);
+		Assert.Null(game.StoneOnScreen());
+	}
+
+	[Fact]
+	public void ContinueBuysAStoneBackAndFinishGoesToTheResults()
+	{
+		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1), ("CoinTotal", 120));
+		game.ToPlaying();
+		ThrowAwayStones(game);
+		game.Settle(3.0f);
+		Assert.Contains("Out of stones!", game.VisibleTexts());
+		Assert.Equal(new List<string> { "GameOverContinueButton", "GameOverFinishButton" }, game.VisibleButtons());
+
+		game.Press("GameOverContinueButton");
+		Assert.Equal(State.Playing, game.State());
+		Assert.Equal(70, PlayerPrefs.GetInt("CoinTotal", 0));
+		Assert.Equal("1", game.Values()["stones"]);
+		Assert.NotNull(game.StoneOnScreen());
+
+		ThrowAwayStones(game);
+		game.Press("GameOverFinishButton");
+		Assert.Equal(State.ResultsPageScoreSummary, game.State());
+		Assert.True(game.WaitUntil(() => game.VisibleTexts().Contains("Score: 0"), 2.0f));
+		Assert.Equal(70, PlayerPrefs.GetInt("CoinTotal", 0));
+		game.NoExceptions();
+	}
+
+	[Fact]
+	public void WithoutTheCoinsContinueBecomesTheShop()
+	{
+		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1), ("CoinTotal", 49));
+		game.ToPlaying();
+		ThrowAwayStones(game);
+		game.Settle(3.0f);
+		Assert.Equal(new List<string> { "Shop", "GameOverFinishButton" }, game.VisibleButtons());
+
+		game.Press("Shop");
+		Assert.Equal(State.ShopScreen, game.State());
+		Assert.Equal(49, PlayerPrefs.GetInt("CoinTotal", 0));
+		Assert.Equal("0", game.Values()["stones"]);
+		game.NoExceptions();
+	}
+}
