@@ -94,28 +94,34 @@ public class SkimTests
 	}
 
 	/// <summary>
-	/// Job 7: a Stone2Button stone that sinks a boat splits into 3, fanned out by its split angle,
-	/// none splitting again. (Stone3Button's 5 pieces start overlapping and knock each other out.)
+	/// Job 7: a Stone2Button stone that sinks a boat splits into 3, a Stone3Button one into 5, fanned
+	/// out by their split angles, none splitting again.
 	/// </summary>
 	[Fact]
-	public void SplitterStoneSplitsIntoThreePiecesWhenItSinksABoat()
+	public void SplitterStonesSplitIntoThreeOrFivePiecesWhenTheySinkABoat()
 	{
-		GameSession game = StartPlaying(0, "Stone2Button");
-		Assert.Equal(NutScript.StoneType.Splitter3, Waiting(game).m_stoneType);
-		List<GameObjectScript> hit = ThrowWhen(game, (h, at) => h.Count == 1 && IsBoat(h[0]));
-		NutScript stone = Stones()[0];
-		Gone(game, hit[0]);
-		game.Frame();
+		foreach ((string upgrade, NutScript.StoneType type) in new[] { ("Stone2Button", NutScript.StoneType.Splitter3), ("Stone3Button", NutScript.StoneType.Splitter5) })
+		{
+			GameSession game = StartPlaying(0, upgrade);
+			Assert.Equal(type, Waiting(game).m_stoneType);
+			List<GameObjectScript> hit = ThrowWhen(game, (h, at) => h.Count == 1 && IsBoat(h[0]));
+			NutScript stone = Stones()[0];
+			float a = (type == NutScript.StoneType.Splitter3) ? stone.m_splitter3AngleD : stone.m_splitter5AngleD;
+			float[] wanted = (type == NutScript.StoneType.Splitter3) ? new float[] { -a, 0.0f, a } : new float[] { -2.0f * a, -a, 0.0f, a, 2.0f * a };
+			Gone(game, hit[0]);
+			game.Frame();
 
-		List<NutScript> flying = Stones();
-		Assert.Equal(3, flying.Count);
-		List<float> fan = flying.ConvertAll(n => Heading(n.rigidbody.velocity) - Heading(stone.rigidbody.velocity));
-		fan.Sort();
-		Assert.Equal(-stone.m_splitter3AngleD, fan[0], 0);
-		Assert.Equal(0.0f, fan[1], 0);
-		Assert.Equal(stone.m_splitter3AngleD, fan[2], 0);
-		Assert.All(flying, n => Assert.Equal(NutScript.StoneType.Default, n.m_stoneType));
-		game.NoExceptions();
+			List<NutScript> flying = Stones();
+			List<float> fan = flying.ConvertAll(n => Heading(n.rigidbody.velocity) - Heading(stone.rigidbody.velocity));
+			fan.Sort();
+			Assert.Equal(wanted.Length, fan.Count);
+			for (int i = 0; i < wanted.Length; i++)
+			{
+				Assert.Equal(wanted[i], fan[i], 0);
+			}
+			Assert.All(flying, n => Assert.Equal(NutScript.StoneType.Default, n.m_stoneType));
+			game.NoExceptions();
+		}
 	}
 
 	/// <summary>

@@ -145,10 +145,12 @@ namespace UnityEngine
 			int n = colliders.Count;
 			Bounds[] swept = new Bounds[n];
 			Rigidbody[] bodies = new Rigidbody[n];
+			Vector3[] from = new Vector3[n];
 			for (int i = 0; i < n; i++)
 			{
 				swept[i] = colliders[i].WorldBounds();
 				if (colliders[i].m_hasPrev) swept[i].Encapsulate(colliders[i].m_prevBounds);
+				from[i] = colliders[i].m_hasPrev ? colliders[i].m_prevBounds.center : swept[i].center;
 			}
 			foreach (Rigidbody rb in bodiesToMove) rb.Integrate(dt);
 			for (int i = 0; i < n; i++)
@@ -157,7 +159,7 @@ namespace UnityEngine
 				bodies[i] = c.attachedRigidbody;
 				Bounds now = c.WorldBounds();
 				if (bodies[i] != null) swept[i].Encapsulate(now);
-				else swept[i] = now;
+				else { swept[i] = now; from[i] = now.center; }
 			}
 
 			HashSet<(Collider, Collider)> seen = new HashSet<(Collider, Collider)>();
@@ -169,7 +171,9 @@ namespace UnityEngine
 					Collider a = colliders[i], b = colliders[j];
 					if (a.m_id > b.m_id) { Collider t = a; a = b; b = t; }
 					var key = (a, b);
-					bool overlap = swept[i].Intersects(swept[j]);
+					bool overlap = (colliders[i] is SphereCollider && colliders[j] is SphereCollider)
+						? SpheresMeet(from[i], colliders[i].WorldBounds(), from[j], colliders[j].WorldBounds())
+						: swept[i].Intersects(swept[j]);
 					if (overlap)
 					{
 						seen.Add(key);
@@ -192,6 +196,19 @@ namespace UnityEngine
 				colliders[i].m_hasPrev = true;
 				colliders[i].m_prevBounds = colliders[i].WorldBounds();
 			}
+		}
+
+		/// <summary>
+		/// Two spheres moving in straight lines over the step (from their start centres to their
+		/// bounds now): whether their centres come within the sum of their radii.
+		/// </summary>
+		static bool SpheresMeet(Vector3 fromA, Bounds nowA, Vector3 fromB, Bounds nowB)
+		{
+			Vector3 d0 = fromB - fromA;
+			Vector3 dv = (nowB.center - nowA.center) - d0;
+			float vv = Vector3.Dot(dv, dv);
+			float t = vv > 0f ? Mathf.Clamp01(-Vector3.Dot(d0, dv) / vv) : 0f;
+			return (d0 + dv * t).magnitude < nowA.extents.x + nowB.extents.x;
 		}
 
 		static void Notify(Collider a, Collider b, bool trigger, string phase)
