@@ -8,32 +8,12 @@ using State = LevelControllerScript.State;
 /// </summary>
 public class GameOverTests
 {
-	/// <summary>
-	/// Slow swipes, which sink the stone at once, until the game is over.
-	/// </summary>
-	static void ThrowAwayStones(GameSession game)
-	{
-		for (int i = 0; i < 10 && game.State() == State.Playing; i++)
-		{
-			game.WaitUntil(() => game.StoneOnScreen().HasValue || game.State() != State.Playing, 5.0f);
-			Vector3? stone = game.StoneOnScreen();
-			if (stone.HasValue)
-			{
-				game.Swipe(stone.Value.x, stone.Value.y, stone.Value.x, stone.Value.y + 150.0f, 0.5f);
-			}
-			game.Wait(2.0f);
-		}
-		Assert.Equal(State.GameOverWithContinue, game.State());
-		Assert.Equal("0", game.Values()["stones"]);
-		Assert.Null(game.StoneOnScreen());
-	}
-
 	[Fact]
 	public void ContinueBuysAStoneBackAndFinishGoesToTheResults()
 	{
 		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1), ("CoinTotal", 120));
 		game.ToPlaying();
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		game.Settle(3.0f);
 		Assert.Contains("Out of stones!", game.VisibleTexts());
 		Assert.Equal(new List<string> { "GameOverContinueButton", "GameOverFinishButton" }, game.VisibleButtons());
@@ -44,7 +24,7 @@ public class GameOverTests
 		Assert.Equal("1", game.Values()["stones"]);
 		Assert.NotNull(game.StoneOnScreen());
 
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		game.Press("GameOverFinishButton");
 		Assert.Equal(State.ResultsPageScoreSummary, game.State());
 		Assert.True(game.WaitUntil(() => game.VisibleTexts().Contains("Score: 0"), 2.0f));
@@ -57,7 +37,7 @@ public class GameOverTests
 	{
 		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1), ("CoinTotal", 49));
 		game.ToPlaying();
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		game.Settle(3.0f);
 		Assert.Equal(new List<string> { "Shop", "GameOverFinishButton" }, game.VisibleButtons());
 

@@ -62,24 +62,6 @@ public class MissionTests
 	}
 
 	/// <summary>
-	/// Slow swipes, which sink the stone at once, until the game is over.
-	/// </summary>
-	static void ThrowAwayStones(GameSession game)
-	{
-		for (int i = 0; i < 10 && game.State() == State.Playing; i++)
-		{
-			game.WaitUntil(() => game.StoneOnScreen().HasValue || game.State() != State.Playing, 5.0f);
-			Vector3? stone = game.StoneOnScreen();
-			if (stone.HasValue)
-			{
-				game.Swipe(stone.Value.x, stone.Value.y, stone.Value.x, stone.Value.y + 150.0f, 0.5f);
-			}
-			game.Wait(2.0f);
-		}
-		Assert.Equal(State.GameOverWithContinue, game.State());
-	}
-
-	/// <summary>
 	/// The texts drawn with a strike-through bar across them.
 	/// </summary>
 	static List<string> StruckThrough()
@@ -126,7 +108,7 @@ public class MissionTests
 		Assert.Contains("Sink 3 boats (3/3)", game.VisibleTexts());
 		Assert.Equal(1, PlayerPrefs.GetInt("MissionComplete0:0", 0));
 
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		game.Press("GameOverFinishButton");
 		Assert.Equal(State.ResultsPageMissions, game.State());
 		Assert.True(game.WaitUntil(() => game.State() != State.ResultsPageMissions, 10.0f));
@@ -193,7 +175,7 @@ public class MissionTests
 
 		// The score is put in the game's own way: the results, not the throwing, are under test.
 		game.Level.IncrementScore(100);
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		game.Press("GameOverFinishButton");
 		Assert.True(game.WaitUntil(() => StruckThrough().Contains("Score 100 points in a game (100/100)"), 5.0f), string.Join(" | ", StruckThrough()));
 		Assert.True(game.WaitUntil(() => game.State() != State.ResultsPageMissions, 10.0f));
@@ -211,7 +193,7 @@ public class MissionTests
 
 		ThrowAt(game, Wooden);
 		Assert.Equal("[Hard] Sink 10 wooden boats in all (1/10)", game.ActiveMissions()[2]);
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		game.Press("GameOverFinishButton");
 		Assert.True(game.WaitUntil(() => game.State() == State.ResultsPageScoreSummary, 30.0f));
 		game.Settle(3.0f);

@@ -25,26 +25,8 @@ public class ResultsTests
 		GameSession game = TestGame.Start(all.ToArray());
 		game.ToPlaying();
 		game.Level.IncrementScore(score);
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		return game;
-	}
-
-	/// <summary>
-	/// Slow swipes, which sink the stone at once, until the game is over.
-	/// </summary>
-	static void ThrowAwayStones(GameSession game)
-	{
-		for (int i = 0; i < 10 && game.State() == State.Playing; i++)
-		{
-			game.WaitUntil(() => game.StoneOnScreen().HasValue || game.State() != State.Playing, 5.0f);
-			Vector3? stone = game.StoneOnScreen();
-			if (stone.HasValue)
-			{
-				game.Swipe(stone.Value.x, stone.Value.y, stone.Value.x, stone.Value.y + 150.0f, 0.5f);
-			}
-			game.Wait(2.0f);
-		}
-		Assert.Equal(State.GameOverWithContinue, game.State());
 	}
 
 	static void WaitFor(GameSession game, State state, float seconds)
@@ -173,7 +155,7 @@ public class ResultsTests
 
 		PressWhenShown(game, "FinishResultsButton");
 		game.ToPlaying();
-		ThrowAwayStones(game);
+		game.ThrowAwayStones();
 		game.Press("GameOverFinishButton");
 		Assert.Equal(State.ResultsPageScoreSummary, game.State());
 		Assert.Equal(new[] { "Enjoying the lake?" }, game.NewRatingPrompts());

@@ -74,6 +74,26 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// Slow swipes, which sink the stone at once, until the game is over with no stone left.
+	/// </summary>
+	public static void ThrowAwayStones(this GameSession game)
+	{
+		for (int i = 0; i < 10 && game.State() == LevelControllerScript.State.Playing; i++)
+		{
+			game.WaitUntil(() => game.StoneOnScreen().HasValue || game.State() != LevelControllerScript.State.Playing, 5.0f);
+			Vector3? stone = game.StoneOnScreen();
+			if (stone.HasValue)
+			{
+				game.Swipe(stone.Value.x, stone.Value.y, stone.Value.x, stone.Value.y + 150.0f, 0.5f);
+			}
+			game.Wait(2.0f);
+		}
+		Assert.Equal(LevelControllerScript.State.GameOverWithContinue, game.State());
+		Assert.Equal("0", game.Values()["stones"]);
+		Assert.Null(game.StoneOnScreen());
+	}
+
+	/// <summary>
 	/// Runs frames until the condition holds (at most maxSeconds); returns whether it did.
 	/// </summary>
 	public static bool WaitUntil(this GameSession game, Func<bool> condition, float maxSeconds)
