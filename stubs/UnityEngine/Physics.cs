@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics: Rigidbody integration (velocity, gravity while awake and not kinematic),
-// colliders with world bounds, and a plain overlap test each frame that sends OnTriggerEnter/Stay/Exit or
+// colliders with world bounds, and a plain overlap test (bounds, or the distance for two spheres) each frame that sends OnTriggerEnter/Stay/Exit or
 // OnCollisionEnter/Stay/Exit to the scripts on both objects. No collision response.
 using System;
 using System.Collections.Generic;
