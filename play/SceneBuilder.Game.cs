@@ -224,7 +224,8 @@ public static partial class SceneBuilder
 
 	/// <summary>
 	/// One atmosphere per AtmosphereType that the level controller and the waves ask for. Menus
-	/// keep the day lake; pause and game over keep whatever is up ("KeepCurrent").
+	/// keep the day lake; pause and game over keep whatever is up ("KeepCurrent"), game over less
+	/// the shop that it may come back from ("-Shop").
 	/// </summary>
 	static Atmosphere[] Atmospheres()
 	{
@@ -255,8 +256,8 @@ public static partial class SceneBuilder
 			Atmos(AtmosphereType.SpringEvening, dusk, eveningMusic, "Evening", "EveningLake"),
 			Atmos(AtmosphereType.Bonus, noon, bonusMusic, "Day", "Lake"),
 			Steal(Atmos(AtmosphereType.PauseScreen, day, null, "", "KeepCurrent", "Pause")),
-			Atmos(AtmosphereType.GameOver, day, menuMusic, "", "KeepCurrent", "GameOver"),
-			Atmos(AtmosphereType.GameOverWithContinue, day, menuMusic, "", "KeepCurrent", "GameOver"),
+			Atmos(AtmosphereType.GameOver, day, menuMusic, "", "KeepCurrent", "-Shop", "GameOver"),
+			Atmos(AtmosphereType.GameOverWithContinue, day, menuMusic, "", "KeepCurrent", "-Shop", "GameOver"),
 			Atmos(AtmosphereType.ResultsPageStandard, day, menuMusic, "Day", "Lake"),
 			Atmos(AtmosphereType.ResultsPageMission, day, menuMusic, "Day", "Lake", "ResultsMissions"),
 			Atmos(AtmosphereType.ResultsPageScoreCountdown, day, menuMusic, "Day", "Lake", "ResultsCountdown"),

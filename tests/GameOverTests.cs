@@ -33,7 +33,7 @@ public class GameOverTests
 	}
 
 	[Fact]
-	public void WithoutTheCoinsContinueBecomesTheShop()
+	public void WithoutTheCoinsContinueBecomesTheShopAndTheShopGoesBackToGameOver()
 	{
 		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1), ("CoinTotal", 49));
 		game.ToPlaying();
@@ -41,10 +41,20 @@ public class GameOverTests
 		game.Settle(3.0f);
 		Assert.Equal(new List<string> { "Shop", "GameOverFinishButton" }, game.VisibleButtons());
 
-		game.Press("Shop");
-		Assert.Equal(State.ShopScreen, game.State());
-		Assert.Equal(49, PlayerPrefs.GetInt("CoinTotal", 0));
-		Assert.Equal("0", game.Values()["stones"]);
+		// To the shop and back, twice: each time a clean game over screen, the shop gone.
+		for (int i = 0; i < 2; i++)
+		{
+			game.Press("Shop");
+			Assert.Equal(State.ShopScreen, game.State());
+			Assert.Equal(49, PlayerPrefs.GetInt("CoinTotal", 0));
+			Assert.Equal("0", game.Values()["stones"]);
+			game.Press("ShopDoneButton");
+			Assert.Equal(State.GameOverWithContinue, game.State());
+			Assert.Equal(new List<string> { "Shop", "GameOverFinishButton" }, game.VisibleButtons());
+			Assert.DoesNotContain("$0.99", game.VisibleTexts());
+		}
+		game.Press("GameOverFinishButton");
+		Assert.Equal(State.ResultsPageScoreSummary, game.State());
 		game.NoExceptions();
 	}
 }
