@@ -194,6 +194,22 @@ public class GameSession
 		return list;
 	}
 
+	/// <summary>
+	/// Closes the game as the application would (the engine sends OnApplicationQuit to the scripts);
+	/// returns the analytics calls that this led to.
+	/// </summary>
+	public List<string> Quit()
+	{
+		int first = FlurryAndroid.Calls.Count;
+		Engine.Quit();
+		List<string> list = new List<string>();
+		for (int i = first; i < FlurryAndroid.Calls.Count; i++)
+		{
+			list.Add(FlurryAndroid.Calls[i].ToString());
+		}
+		return list;
+	}
+
 	static string FirstFrame(System.Exception e)
 	{
 		string trace = e.StackTrace ?? "";
@@ -383,9 +399,10 @@ public class GameSession
 		{
 			sb.AppendLine(incidental.m_type + " at " + Vec(incidental.transform.position));
 		}
+		GameObject waiting = (Level != null) ? Level.GetCurrentSessionData().m_inactiveStone : null;
 		foreach (GameObjectScript gos in Object.FindObjectsOfType(typeof(GameObjectScript)))
 		{
-			if (gos is NutScript && !gos.rigidbody.IsSleeping())
+			if (gos is NutScript && gos.gameObject != waiting && !gos.rigidbody.IsSleeping())
 			{
 				sb.AppendLine("stone in flight at " + Vec(gos.transform.position) + " velocity " + Vec(gos.rigidbody.velocity));
 			}

@@ -10,8 +10,9 @@ using System.IO;
 ///   wait SECONDS                    let the game run
 ///   show                            print the game's state, texts, buttons, boats
 ///   quit
-/// After each command it prints what changed. PlayerPrefs are kept in the file named by
-/// PLAYERPREFS_FILE, by default playerprefs.txt in the current directory.
+/// After each command it prints what changed; on quit (or the end of input), the analytics calls
+/// that closing the game led to. PlayerPrefs are kept in the file named by PLAYERPREFS_FILE, by
+/// default playerprefs.txt in the current directory.
 /// </summary>
 public static class Program
 {
@@ -55,6 +56,11 @@ public static class Program
 			}
 			Report(session, before, command != "show");
 		}
+		foreach (string call in session.Quit())
+		{
+			Console.WriteLine("  analytics: " + call);
+		}
+		Report(session, new Snapshot(session), false);
 	}
 
 	/// <summary>

@@ -6,7 +6,7 @@ using Xunit;
 public class AnalyticsTests
 {
 	[Fact]
-	public void EventsReachTheAnalyticsAndTheMenuAdvertIsAnsweredNoAd()
+	public void EventsReachTheAnalyticsTheMenuAdvertIsAnsweredNoAdAndQuittingEndsTheSession()
 	{
 		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1));
 		Assert.Equal("onStartSession", FlurryAndroid.Calls[0].call);
@@ -28,6 +28,9 @@ public class AnalyticsTests
 		Assert.Contains(FlurryAndroid.Calls, c => c.name == "PlayerSession" && c.timed);
 		game.Swipe(480, 202, 480, 450);
 		Assert.Contains(FlurryAndroid.Calls, c => c.call == "logEvent" && c.name == "StoneSkimmed");
+
+		// Closing the application ends the analytics session.
+		Assert.Equal(new List<string> { "onEndSession()" }, game.Quit());
 		game.NoExceptions();
 	}
 

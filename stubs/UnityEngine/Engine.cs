@@ -1,5 +1,6 @@
 // Stand-in engine core: the frame loop, message sending by name, prefabs, Instantiate, Destroy and the scene
-// registry. This is the driver API that play/ and the tests use (see the team contract).
+// registry. Engine's public members (RunFrame, Reset, Quit, CreatePrefab, Exceptions) are the driver API that
+// play/ and the tests use to do the engine's part.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -80,6 +81,9 @@ namespace UnityEngine
 			Debug.Messages.Clear();
 			Exceptions.Clear();
 		}
+
+		/// <summary>As the application closes: OnApplicationQuit to every running script of the scene.</summary>
+		public static void Quit() { RunPhase("OnApplicationQuit"); }
 
 		/// <summary>A template root outside the scene: never found, updated or collided; AddComponent on it sends no messages.</summary>
 		public static GameObject CreatePrefab(string name) { return new GameObject(name, false); }

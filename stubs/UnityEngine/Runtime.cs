@@ -1,5 +1,5 @@
 // Stand-in for Unity's Time, Input, Screen, Application, Handheld, SystemInfo, Debug and KeyCode, with the
-// driver setters the contract names (Input.Set*, Screen.SetResolution).
+// setters that play/ and the tests use to feed the game its touches, tilt and screen (Input.Set*, Screen.SetResolution).
 using System;
 using System.Collections.Generic;
 
