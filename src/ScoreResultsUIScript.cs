@@ -65,6 +65,7 @@ public class ScoreResultsUIScript : MonoBehaviour
 			rank = RankManagerScript.Get().GetNextRank(rank);
 		}
 		StatsManager.GetInstance().SetStat(StatId.TotalScore, num);
+		StatsManager.GetInstance().SaveAllStats();
 		LevelControllerScript.GetInstance().SetScoreLeftToBank(0);
 		LevelControllerScript.GetInstance().IncrementCoinTotal(num2);
 	}

@@ -85,9 +85,11 @@ public class SplitterScript : GameObjectScript {
 				script1.rigidbody.WakeUp();
 				script2.rigidbody.WakeUp();
 				
-				//Give them velocities
-				script1.rigidbody.velocity = MathsScript.Vector3Rotate(nutVelocity, 0.0f, m_splitAngle*Mathf.Deg2Rad);
-				script2.rigidbody.velocity = MathsScript.Vector3Rotate(nutVelocity, 0.0f, -m_splitAngle*Mathf.Deg2Rad);
+				//Give them velocities (NutScript.Start scales a start velocity by 4)
+				script1.SetStartVelocity(MathsScript.Vector3Rotate(nutVelocity, 0.0f, m_splitAngle*Mathf.Deg2Rad) / 4.0f);
+				script2.SetStartVelocity(MathsScript.Vector3Rotate(nutVelocity, 0.0f, -m_splitAngle*Mathf.Deg2Rad) / 4.0f);
+				GetLevelController().OnStoneAddedToSceneButNotByPlayer();
+				GetLevelController().OnStoneAddedToSceneButNotByPlayer();
 			}
 		}
 	}

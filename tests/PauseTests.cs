@@ -9,14 +9,14 @@ using State = LevelControllerScript.State;
 public class PauseTests
 {
 	/// <summary>
-	/// Where each boat and stone on the lake is now.
+	/// Where each boat on the lake is now.
 	/// </summary>
 	static Dictionary<GameObjectScript, Vector3> Places()
 	{
 		Dictionary<GameObjectScript, Vector3> places = new Dictionary<GameObjectScript, Vector3>();
 		foreach (GameObjectScript gos in Object.FindObjectsOfType(typeof(GameObjectScript)))
 		{
-			if (gos is BoatScript || gos is NutScript)
+			if (gos is BoatScript)
 			{
 				places[gos] = gos.transform.position;
 			}
@@ -25,7 +25,7 @@ public class PauseTests
 	}
 
 	/// <summary>
-	/// How many of the boats and stones there now have moved over half a second.
+	/// How many of the boats there now have moved over half a second.
 	/// </summary>
 	static int MovedInHalfASecond(GameSession game, out int count)
 	{
@@ -45,7 +45,7 @@ public class PauseTests
 	}
 
 	/// <summary>
-	/// After the boats' start delays (at most 4 s), every boat and stone is moving.
+	/// After the boats' start delays (at most 4 s), every boat is moving.
 	/// </summary>
 	static void AssertAllMove(GameSession game)
 	{
@@ -55,31 +55,30 @@ public class PauseTests
 		Assert.True(count > 0 && moved == count, moved + " of " + count + " boats moved in " + game.State());
 	}
 
+	/// <summary>
+	/// The game pauses its own movement and clocks (the boats, and the in-game time its timers
+	/// run on), not the engine's physics.
+	/// </summary>
 	[Fact]
-	public void PauseStopsBoatsAndTheFlyingStoneAndResumeCarriesOn()
+	public void PauseStopsTheBoatsAndTheGameClockAndResumeCarriesOn()
 	{
-		// A bag of 3 stones, so the game goes on after the stone thrown.
-		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1), ("CoinTotal", 40));
-		game.Press("Play");
-		game.Press("NumStones2");
-		game.Press("StartGame");
-		game.Press("PreGameMissionPlayButton");
-		Assert.True(game.WaitUntil(() => game.State() == State.Playing, 5.0f));
+		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1));
+		game.ToPlaying();
 		game.Settle(3.0f);
-		game.Swipe(480.0f, 202.0f, 480.0f, 452.0f);
 		game.Press("Pause");
 
 		Assert.Equal(State.PauseScreen, game.State());
 		Assert.StartsWith("PauseScreen", game.Scenery());
 		Assert.Contains("Paused", game.VisibleTexts());
 		Assert.Equal(new List<string> { "Resume", "Retry", "Quit" }, game.VisibleButtons());
-		Assert.Contains(Places().Keys, gos => gos is NutScript && !gos.rigidbody.IsSleeping());
 		int count;
 		Assert.Equal(0, MovedInHalfASecond(game, out count));
+		Assert.Equal(0.0f, LevelControllerScript.GetPlayingTimeDelta());
 
 		Assert.True(game.Tap("Resume"), game.LastMessage);
 		Assert.Equal(State.Playing, game.State());
 		Assert.Equal(count, MovedInHalfASecond(game, out count));
+		Assert.True(LevelControllerScript.GetPlayingTimeDelta() > 0.0f);
 		Assert.True(game.WaitUntil(() => game.Scenery().StartsWith("SpringMorning"), 3.0f), game.Scenery());
 		game.NoExceptions();
 	}

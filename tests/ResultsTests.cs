@@ -125,7 +125,7 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void SkippingTheCountdownStillCelebratesTheNewRank()
+	public void SkippingTheCountdownStillCelebratesTheNewRankAndKeepsTheXP()
 	{
 		// The Skip button is already up from the missions page, so it is tapped at once and gone
 		// before the countdown's first step reaches the new rank.
@@ -138,11 +138,14 @@ public class ResultsTests
 		ShowsCelebration(game, "Skipper");
 		game.NoExceptions();
 
-		// The skip banks up to the rank; the summary banks the rest.
+		// The skip banks up to the rank; the summary banks the rest, and keeps it.
 		WaitFor(game, State.ResultsPageScoreSummary, 15.0f);
 		WaitToSee(game, "Ranking: Skipper");
 		Assert.Equal(250, StatsManager.GetInstance().GetStatValue(StatId.TotalScore));
 		Assert.Equal(20 + 50, Coins());
+		PressWhenShown(game, "FinishResultsButton");
+		TestGame.Restart();
+		Assert.Equal(250, StatsManager.GetInstance().GetStatValue(StatId.TotalScore));
 	}
 
 	[Fact]

@@ -263,7 +263,8 @@ public class SkimTests
 	/// <summary>
 	/// Job 10: the afternoon's rubber ring turns the stone by its bounce angle and its whirlpool
 	/// pushes it along the line from its centre; the evening's fountain throws it up at 45
-	/// degrees at the same speed, and its splitter blasts the boats near it (sunk, no points).
+	/// degrees at the same speed, and its splitter blasts the boats near it (sunk, no points) and
+	/// splits the stone in two halves flying on at its speed.
 	/// </summary>
 	[Fact]
 	public void ObstaclesDeflectBendLiftOrBlast()
@@ -295,16 +296,27 @@ public class SkimTests
 		SplitterScript splitter = (SplitterScript)blast[0];
 		WaveManagerScript waves = game.Level.m_waveManager;
 		int sunk = waves.GetNumBoatsSunkThisWave();
+		List<NutScript> thrown = Stones();
+		float speed = 0.0f;
 		List<GameObjectScript> near = new List<GameObjectScript>();
 		for (int f = 0; f < 60 && !splitter.GetIsDestroyed(); f++)
 		{
 			near = Floating().FindAll(g => IsBoat(g) && Vector3.Distance(g.transform.position, splitter.transform.position) < splitter.m_blastRadius - 0.1f);
+			speed = Flat(thrown[0].rigidbody.velocity);
 			game.Frame();
 		}
 		Assert.NotEmpty(near);
 		Assert.All(near, g => Assert.True(g.GetIsDestroyed()));
 		Assert.True(waves.GetNumBoatsSunkThisWave() - sunk >= near.Count);
 		Assert.Equal(0, game.Level.GetScore());
+
+		// Its two halves fly on at the stone's speed, and are counted in and out of the lake.
+		game.Frame();
+		List<NutScript> halves = Stones().FindAll(n => !thrown.Contains(n));
+		Assert.Equal(2, halves.Count);
+		Assert.All(halves, h => Assert.Equal(speed, Flat(h.rigidbody.velocity), 1));
+		Assert.True(game.WaitUntil(() => Stones().Count == 0, 10.0f));
+		Assert.Equal(0, game.Level.GetCurrentSessionData().m_numStonesInScene);
 		game.NoExceptions();
 	}
 
