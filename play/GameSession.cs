@@ -202,6 +202,14 @@ public class GameSession
 	{
 		int first = FlurryAndroid.Calls.Count;
 		Engine.Quit();
+		return AnalyticsCallsFrom(first);
+	}
+
+	/// <summary>
+	/// The analytics calls recorded from index first on, as Show prints them.
+	/// </summary>
+	static List<string> AnalyticsCallsFrom(int first)
+	{
 		List<string> list = new List<string>();
 		for (int i = first; i < FlurryAndroid.Calls.Count; i++)
 		{
@@ -346,11 +354,19 @@ public class GameSession
 	}
 
 	/// <summary>
+	/// The stone waiting to be thrown, or null.
+	/// </summary>
+	public GameObject WaitingStone()
+	{
+		return (Level != null) ? Level.GetCurrentSessionData().m_inactiveStone : null;
+	}
+
+	/// <summary>
 	/// Where the stone waiting to be thrown is on screen (pixels from the bottom left), or null.
 	/// </summary>
 	public Vector3? StoneOnScreen()
 	{
-		GameObject stone = (Level != null) ? Level.GetCurrentSessionData().m_inactiveStone : null;
+		GameObject stone = WaitingStone();
 		if (stone == null)
 		{
 			return null;
@@ -384,12 +400,7 @@ public class GameSession
 		sb.AppendLine("texts: " + string.Join(" | ", VisibleTexts()));
 		sb.AppendLine("buttons: " + string.Join(" ", VisibleButtons()));
 		int calls = FlurryAndroid.Calls.Count;
-		List<string> last = new List<string>();
-		for (int i = Mathf.Max(0, calls - 4); i < calls; i++)
-		{
-			last.Add(FlurryAndroid.Calls[i].ToString());
-		}
-		sb.AppendLine("analytics (last of " + calls + "): " + string.Join(" ", last));
+		sb.AppendLine("analytics (last of " + calls + "): " + string.Join(" ", AnalyticsCallsFrom(Mathf.Max(0, calls - 4))));
 		foreach (BannerBoatScript banner in Object.FindObjectsOfType(typeof(BannerBoatScript)))
 		{
 			string label = (banner.m_nameText != null) ? banner.m_nameText.text + " / " + banner.m_extraText.text : "";
@@ -399,7 +410,7 @@ public class GameSession
 		{
 			sb.AppendLine(incidental.m_type + " at " + Vec(incidental.transform.position));
 		}
-		GameObject waiting = (Level != null) ? Level.GetCurrentSessionData().m_inactiveStone : null;
+		GameObject waiting = WaitingStone();
 		foreach (GameObjectScript gos in Object.FindObjectsOfType(typeof(GameObjectScript)))
 		{
 			if (gos is NutScript && gos.gameObject != waiting && !gos.rigidbody.IsSleeping())

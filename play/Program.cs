@@ -60,7 +60,7 @@ public static class Program
 		{
 			Console.WriteLine("  analytics: " + call);
 		}
-		Report(session, new Snapshot(session), false);
+		Report(session, before, false);
 	}
 
 	/// <summary>

@@ -427,7 +427,7 @@ public class SkimTests
 
 	static NutScript Waiting(GameSession game)
 	{
-		GameObject stone = game.Level.GetCurrentSessionData().m_inactiveStone;
+		GameObject stone = game.WaitingStone();
 		return stone != null ? stone.GetComponent<NutScript>() : null;
 	}
 

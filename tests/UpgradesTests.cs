@@ -37,7 +37,7 @@ public class UpgradesTests
 		Assert.True(game.WaitUntil(() => game.State() == LevelControllerScript.State.Playing, 5.0f));
 
 		Assert.Equal(3, game.Level.GetNumStonesLeft());
-		Assert.Equal(NutScript.StoneType.Splitter3, game.Level.GetCurrentSessionData().m_inactiveStone.GetComponent<NutScript>().m_stoneType);
+		Assert.Equal(NutScript.StoneType.Splitter3, game.WaitingStone().GetComponent<NutScript>().m_stoneType);
 		Assert.Equal(2.0f, LevelControllerScript.mUpgrades.mScoreMultipler);
 		game.NoExceptions();
 	}
