@@ -240,6 +240,12 @@ public class BackgroundObjectScript : MonoBehaviour
 
     public void TakeOff()
     {
+        // Descendants are reached through several ancestors; a piece already moving off is left
+        // to finish, so its move-off and start sound are not restarted.
+        if (m_wantedState == State.Off && m_state == State.MovingOff)
+        {
+            return;
+        }
         m_wantedState = State.Off;
 		
 		// Starts moving off at once from wherever the piece is, without waiting for a move-on to

@@ -106,6 +106,7 @@ public class DayProgressUIScript : MonoBehaviour
 		}
 
 		m_startTimer = delayBeforeAnimation;
+		m_timeSinceSet = 0.0f;
 	}
 
 	private TimeOfDay ConvertStringToTime(string str)

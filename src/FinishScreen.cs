@@ -85,6 +85,9 @@ public class FinishScreen : MonoBehaviour {
 		UpdateRankText(currentRank.m_name);
 		UpdateProgressBar();
 
+		m_skipButtonPopup.BringOn();
+		registerButtonCallback(m_skipButtonPopup);
+
 		SetState( State.CountingDownScore );
 	}
 
@@ -116,6 +119,7 @@ public class FinishScreen : MonoBehaviour {
 	{
 		if (buttonScript.m_buttonName == "SkipResultsButton")
 		{
+			m_skip = true;
 			return false;
 		}
 
@@ -146,9 +150,10 @@ public class FinishScreen : MonoBehaviour {
 		switch (m_currentState)
 		{
 			// A transient state: it picks a branch on its first frame, and a rank-up comes back
-			// here to pick again for the next rank.
+			// here to pick again for the next rank. At the last rank GetNextRank gives that rank
+			// back, so the score past its total is poured in with no rank-up.
 			case State.CountingDownScore:
-				if (m_currentXP + m_scoreThisGame >= currentRank.GetTotal())
+				if (m_currentXP + m_scoreThisGame >= currentRank.GetTotal() && nextRank != currentRank)
 				{
 					SetState(State.CountingDownToNextRank);
 				}
@@ -194,11 +199,10 @@ public class FinishScreen : MonoBehaviour {
 						
 						UpdateProgressBar();
 
-						// Without skip the XP reaches the rank total but no rank change is made
-						// here, so the state stays put once the boundary is hit.
-						if (m_skip)
+						// Once the XP reaches the rank total, skipped or not, the rank changes and
+						// the leftover score is counted again against the new rank.
+						if (m_currentXP >= currentRank.GetTotal())
 						{
-							// Score was skipped, we're already at the new rank
 							OnNewRank();							
 							SetState(State.CountingDownScore);
 						}
@@ -229,13 +233,17 @@ public class FinishScreen : MonoBehaviour {
 						
 						UpdateProgressBar();
 
-						// Finish is only reached from this branch, with score fully poured into a
-						// rank that is not completed.
+						// Finish is reached once the score is fully poured into a rank that is
+						// not completed, or at once when there is no score left to pour.
 						if (m_scoreThisGame == 0)
 						{
 							SetState(State.Finish);
 						}
 					}
+				}
+				else
+				{
+					SetState(State.Finish);
 				}
 				break;
 				

@@ -69,13 +69,12 @@ public class FountainScript : GameObjectScript
 		}
 		else
 		{
-			// Wave time is scaled by timeScale on top of deltaTime.
-			m_timeInCurrentWave += Time.deltaTime * Time.timeScale;
+			m_timeInCurrentWave += Time.deltaTime;
 		}
 
 		WaveSettings settings = null;
 		
-		if ( m_waveSettings != null )
+		if ( m_waveSettings != null && m_waveSettings.Length > 0 )
 		{
 			// Waves past the end of the array reuse the last entry. Wave 1 maps to index 0, so a
 			// wave number of 0 would read index -1.

@@ -1049,6 +1049,7 @@ public class LevelControllerScript : MonoBehaviour
 
 			case State.LevelComplete:
 			{
+				m_currentSession.m_numDucksSunkInRound = 0;
 				SetPopupTitle(false, m_waveManager.getIsUnlimitedStones(), m_timeDayProgressOnScreen);
 				m_currentWave.Reset();
 				SetWaveProgressFraction(0.0f);

@@ -279,6 +279,12 @@ public class MissionManagerScript : MonoBehaviour
 				// Get any potential missions which have the lowest number of completes (for this difficulty)
 				ArrayList lowestAmountCompleteList = GetMissionsWithLowestAmountComplete( (MissionScript.Difficulty) i );
 			
+				// Every mission of this difficulty is still locked, so none is added for it.
+				if( lowestAmountCompleteList.Count == 0 )
+				{
+					continue;
+				}
+
 				// Pick a random mission to run from the list of possibles
 				int randomMissionIndex = Random.Range( 0, lowestAmountCompleteList.Count );
 

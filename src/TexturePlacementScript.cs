@@ -324,7 +324,7 @@ public class TexturePlacementScript : MonoBehaviour
 		
 		if ( Screen.width > 640 )
 		{
-			scale = 640.0f/ Screen.width;
+			scale = Screen.width / 640.0f;
 		}
 		return scale;	
 	}
@@ -344,8 +344,8 @@ public class TexturePlacementScript : MonoBehaviour
 		
 		if (m_useGUI2Texture)
 		{
-			width = (int)(m_guiTexture2.width * sizeScale);
-			height = (int)(m_guiTexture2.height * sizeScale);
+			width = m_guiTexture2.width;
+			height = m_guiTexture2.height;
 		}
 		else
 		{

@@ -367,7 +367,8 @@ public class UIElementScript : MonoBehaviour
 		{
 			// The first bar sits at m_angle minus m_crossOutAngle, and the extra rotation puts the
 			// second at m_angle plus m_crossOutAngle. With angle 0 and 5 this gives -5 and +5
-			// degrees.
+			// degrees. The texture's own rotation is undone first, so m_angle is applied once.
+			GUI.matrix = oldMat;
 			GUIUtility.RotateAroundPivot(m_angle-m_crossOutAngle, m_centrePixels);
 			GUI.DrawTexture(m_strikethroughRect1, m_strikethroughTexture, ScaleMode.StretchToFill);
 			

@@ -184,6 +184,23 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ADifficultyWhoseMissionsAreAllLockedIsLeftOutOfTheGame()
+	{
+		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1));
+		foreach (MissionScript mission in UnityEngine.Object.FindObjectsOfType(typeof(MissionScript)))
+		{
+			if (mission.m_diffcult == MissionScript.Difficulty.Hard)
+			{
+				mission.m_unlockOnThisStat = StatId.TotalNumGamesPlayed;
+				mission.m_unlockOnThisStatValue = 10;
+			}
+		}
+		game.ToPlaying();
+		Assert.Equal(new List<string> { "[Easy] Sink 3 boats (0/3)", "[Medium] Two-boat throws: 1 (0/1)" }, game.ActiveMissions());
+		game.NoExceptions();
+	}
+
+	[Fact]
 	public void AKeptMissionCarriesItsCountIntoTheNextGame()
 	{
 		GameSession game = TestGame.Start(("TutorialLevelPlayed", 1), ("ActiveMission:Easy", 0), ("ActiveMission:Medium", 3));
