@@ -17,7 +17,7 @@ public class GameModeOptionButtonScript : OptionButtonScript
 	
 	}
 
-	public override void Init(ObjectButtonScript playButton)
+	public override void Init(ObjectButtonScript button)
 	{
 		if( m_gameModeManagerScript != null )
 		{
@@ -25,7 +25,7 @@ public class GameModeOptionButtonScript : OptionButtonScript
 		}
 	}
 
-	public override bool OnPressed(ObjectButtonScript playButton)
+	public override bool OnPressed(ObjectButtonScript button)
 	{
 		if( m_gameModeManagerScript != null )
 		{

@@ -137,7 +137,7 @@ public class ObjectButtonScript : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = this.CheckInput();
+		bool pressedOnButton = this.CheckInput();
 		bool mouseButton = Input.GetMouseButton(0);
 		// Run() returning true re-enables the button once the post-press cooldown has elapsed.
 		if (this.m_disabledTimer.Run())
@@ -148,7 +148,7 @@ public class ObjectButtonScript : MonoBehaviour
 		{
 			this.m_timeSinceDown += Time.deltaTime;
 		}
-		if (flag && !this.m_buttonDown)
+		if (pressedOnButton && !this.m_buttonDown)
 		{
 			this.m_buttonDown = true;
 			this.m_timeSinceDown = 0f;
@@ -156,18 +156,18 @@ public class ObjectButtonScript : MonoBehaviour
 		}
 		else if (!mouseButton && this.m_buttonDown && !this.m_firstTick)
 		{
-			bool flag2 = true;
+			bool isTap = true;
 			// A hold longer than 0.5 s or a drag over 50 pixels is treated as a gesture, not a
 			// tap.
 			if (this.m_timeSinceDown > 0.5f)
 			{
-				flag2 = false;
+				isTap = false;
 			}
 			if (Vector3.Distance(this.m_mouseDownPosition, Input.mousePosition) > 50f)
 			{
-				flag2 = false;
+				isTap = false;
 			}
-			if (flag2 && this.CanPress())
+			if (isTap && this.CanPress())
 			{
 				this.OnProcessPress();
 			}
@@ -216,16 +216,16 @@ public class ObjectButtonScript : MonoBehaviour
 	/// </summary>
 	public void OnProcessPress()
 	{
-		bool flag = true;
+		bool pressAccepted = true;
 		if (base.renderer != null)
 		{
 			base.renderer.material.color = Color.grey;
 		}
 		if (this.onPressedDelegate != null)
 		{
-			flag = this.onPressedDelegate(this);
+			pressAccepted = this.onPressedDelegate(this);
 		}
-		if (flag)
+		if (pressAccepted)
 		{
 			this.pressedEffect.FireEffects(base.transform.position);
 			this.m_disabledTimer.Init(this.m_minTimeBetweenPresses);

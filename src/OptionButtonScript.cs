@@ -23,11 +23,11 @@ public class OptionButtonScript : MonoBehaviour
 	/// </summary>
 	protected virtual void Start()
 	{
-		ObjectButtonScript component = base.GetComponent<ObjectButtonScript>();
-		if (component != null)
+		ObjectButtonScript button = base.GetComponent<ObjectButtonScript>();
+		if (button != null)
 		{
-			component.onPressedDelegate = new ObjectButtonScript.OnPressedDelegate(this.OnPressed);
-			this.Init(component);
+			button.onPressedDelegate = new ObjectButtonScript.OnPressedDelegate(this.OnPressed);
+			this.Init(button);
 		}
 	}
 
@@ -44,14 +44,14 @@ public class OptionButtonScript : MonoBehaviour
 		}
 	}
 
-	public virtual void Init(ObjectButtonScript playButton)
+	public virtual void Init(ObjectButtonScript button)
 	{
 	}
 
 	/// <summary>
 	/// The default returns false, so a pressed button gets no effects and no cooldown.
 	/// </summary>
-	public virtual bool OnPressed(ObjectButtonScript playButton)
+	public virtual bool OnPressed(ObjectButtonScript button)
 	{
 		return false;
 	}

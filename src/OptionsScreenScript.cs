@@ -13,11 +13,10 @@ public class OptionsScreenScript : MonoBehaviour
 	/// </summary>
 	private ObjectButtonScript getButtonGlobal(string str)
 	{
-		ObjectButtonScript[] array = UnityEngine.Object.FindObjectsOfType(typeof(ObjectButtonScript)) as ObjectButtonScript[];
-		ObjectButtonScript[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		ObjectButtonScript[] buttons = UnityEngine.Object.FindObjectsOfType(typeof(ObjectButtonScript)) as ObjectButtonScript[];
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			ObjectButtonScript objectButtonScript = array2[i];
+			ObjectButtonScript objectButtonScript = buttons[i];
 			if (objectButtonScript.m_buttonName == str)
 			{
 				return objectButtonScript;
@@ -31,10 +30,10 @@ public class OptionsScreenScript : MonoBehaviour
 		// All three buttons share one handler, which branches on m_buttonName.
 		this.getButtonGlobal("LeaveOptionsScreen").onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
 		this.getButtonGlobal("ShowCredits").onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
-		bool flag = DeviceManagerScript.GetInstance().IsWaterOn();
+		bool waterOn = DeviceManagerScript.GetInstance().IsWaterOn();
 		ObjectButtonScript objectButtonScript = this.getButtonGlobal("ToggleWaterButton");
 		objectButtonScript.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
-		objectButtonScript.GetComponent<UIElementScript>().SetText(flag ? this.waterButtonOnText : this.waterButtonOffText);
+		objectButtonScript.GetComponent<UIElementScript>().SetText(waterOn ? this.waterButtonOnText : this.waterButtonOffText);
 	}
 
 	private void OnAccepted()
@@ -57,11 +56,11 @@ public class OptionsScreenScript : MonoBehaviour
 		}
 		else if (buttonScript.m_buttonName == "ToggleWaterButton")
 		{
-			bool flag = !DeviceManagerScript.GetInstance().IsWaterOn();
-			DeviceManagerScript.GetInstance().SetWaterOption(flag);
+			bool waterOn = !DeviceManagerScript.GetInstance().IsWaterOn();
+			DeviceManagerScript.GetInstance().SetWaterOption(waterOn);
 			// Turning water on restarts the FPS check, presumably so performance is measured again
 			// with the heavier effect.
-			if (flag)
+			if (waterOn)
 			{
 				NotificationManager notificationManager = UnityEngine.Object.FindObjectOfType(typeof(NotificationManager)) as NotificationManager;
 				if (notificationManager != null)
@@ -69,8 +68,8 @@ public class OptionsScreenScript : MonoBehaviour
 					notificationManager.RestartFPSCheck();
 				}
 			}
-			UIElementScript component = buttonScript.GetComponent<UIElementScript>();
-			component.SetText(flag ? this.waterButtonOnText : this.waterButtonOffText);
+			UIElementScript buttonText = buttonScript.GetComponent<UIElementScript>();
+			buttonText.SetText(waterOn ? this.waterButtonOnText : this.waterButtonOffText);
 			BackgroundManagerScript backgroundManagerScript = UnityEngine.Object.FindObjectOfType(typeof(BackgroundManagerScript)) as BackgroundManagerScript;
 			// The background is refreshed and the atmosphere reapplied so the water change shows
 			// at once.

@@ -12,11 +12,10 @@ public class RadioButton : MonoBehaviour
 	/// </summary>
 	private ObjectButtonScript getButton(string str)
 	{
-		ObjectButtonScript[] componentsInChildren = base.GetComponentsInChildren<ObjectButtonScript>();
-		ObjectButtonScript[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		ObjectButtonScript[] buttons = base.GetComponentsInChildren<ObjectButtonScript>();
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			ObjectButtonScript objectButtonScript = array[i];
+			ObjectButtonScript objectButtonScript = buttons[i];
 			if (objectButtonScript.m_buttonName == str)
 			{
 				return objectButtonScript;

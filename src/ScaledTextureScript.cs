@@ -18,34 +18,34 @@ public class ScaledTextureScript : MonoBehaviour
 
 	private void Start()
 	{
-		float num = (float)base.guiTexture.texture.width / (float)base.guiTexture.texture.height;
-		float num2 = (1f - this.rightBorder - this.leftBorder) * (float)Screen.width;
-		float num3 = (1f - this.topBorder - this.bottomBorder) * (float)Screen.height;
-		float num4 = 0f;
-		float num5 = 0f;
+		float textureAspect = (float)base.guiTexture.texture.width / base.guiTexture.texture.height;
+		float width = (1f - this.rightBorder - this.leftBorder) * Screen.width;
+		float height = (1f - this.topBorder - this.bottomBorder) * Screen.height;
+		float x = 0f;
+		float y = 0f;
 		if (this.aspectRatio > 0f)
 		{
 			// Example: a 600x400 area and a 2:1 texture gives a height of 300, which fits, so the
 			// rect is 600x300.
-			float num6 = num2 / num;
-			if (num6 > num3)
+			float heightAtFullWidth = width / textureAspect;
+			if (heightAtFullWidth > height)
 			{
-				num2 = num3 * num;
+				width = height * textureAspect;
 			}
 			else
 			{
-				num3 = num6;
+				height = heightAtFullWidth;
 			}
 			// Negative offsets centre the rect on the object's position.
-			num4 = -num2 / 2f;
-			num5 = -num3 / 2f;
+			x = -width / 2f;
+			y = -height / 2f;
 		}
 		else
 		{
-			num4 = 0f;
-			num5 = 0f;
+			x = 0f;
+			y = 0f;
 		}
-		Rect pixelInset = new Rect(num4, num5, num2, num3);
+		Rect pixelInset = new Rect(x, y, width, height);
 		base.guiTexture.pixelInset = pixelInset;
 	}
 

@@ -58,8 +58,7 @@ public class ScoreCountdownUIScript : MonoBehaviour
 			this.m_skipButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
 		}
 		this.scoreProgressBar = base.transform.FindChild("ProgressBar").GetComponent<ScoreProgressUIScript>();
-		LevelControllerScript instance = LevelControllerScript.GetInstance();
-		this.UpdateScoreTotal(instance.GetScoreLeftToBank());
+		this.UpdateScoreTotal(LevelControllerScript.GetInstance().GetScoreLeftToBank());
 		this.m_currentXP = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
 		this.currentRank = RankManagerScript.Get().GetCurrentRank(this.m_currentXP);
 		this.nextRank = RankManagerScript.Get().GetNextRank(this.currentRank);
@@ -92,15 +91,15 @@ public class ScoreCountdownUIScript : MonoBehaviour
 
 	private void UpdateScoreTotal(int score)
 	{
-		UIElementScript component = base.transform.FindChild("ScoreText").GetComponent<UIElementScript>();
+		UIElementScript scoreText = base.transform.FindChild("ScoreText").GetComponent<UIElementScript>();
 		string text = string.Format(this.m_scoreCountdownText, LevelControllerScript.GetInstance().GetCurrentSessionData().m_score, score);
-		component.SetText(text);
+		scoreText.SetText(text);
 	}
 
 	private void UpdateRankText(string newRankText)
 	{
-		UIElementScript component = base.transform.FindChild("RankText").GetComponent<UIElementScript>();
-		component.SetText(newRankText);
+		UIElementScript rankText = base.transform.FindChild("RankText").GetComponent<UIElementScript>();
+		rankText.SetText(newRankText);
 	}
 
 	private void SwapToQuitButton()
@@ -111,20 +110,20 @@ public class ScoreCountdownUIScript : MonoBehaviour
 	{
 		// Progress within the current rank: GetTotal() is the XP at the end of the rank and
 		// m_xpJump its size. Example: total 1000, jump 400, XP 800 gives 0.5.
-		int num = this.m_currentXP - (this.currentRank.GetTotal() - this.currentRank.m_xpJump);
-		float num2 = (float)num / (float)this.currentRank.m_xpJump;
-		num2 = Mathf.Clamp(num2, 0f, 1f);
-		this.scoreProgressBar.SetProgressFractionImmediately(num2);
+		int scoreThisRank = this.m_currentXP - (this.currentRank.GetTotal() - this.currentRank.m_xpJump);
+		float fraction = (float)scoreThisRank / this.currentRank.m_xpJump;
+		fraction = Mathf.Clamp(fraction, 0f, 1f);
+		this.scoreProgressBar.SetProgressFractionImmediately(fraction);
 	}
 
 	private int GetDecrementAmount(int fullBarAmount)
 	{
 		// Sized so a full rank fills in m_fullBarFillUpTime: 3 s / 0.05 s = 60 steps, so a jump of
 		// 600 takes 10 per step.
-		float num = this.m_fullBarFillUpTime / 0.05f;
-		int num2 = (int)((float)this.currentRank.m_xpJump / num);
+		float numTimeIntervalsToFillUpBar = this.m_fullBarFillUpTime / 0.05f;
+		int decrementAmount = (int)(this.currentRank.m_xpJump / numTimeIntervalsToFillUpBar);
 		// At least 1 so counting always progresses, and never more than what is left to bank.
-		return Mathf.Clamp(num2, 1, LevelControllerScript.GetInstance().GetScoreLeftToBank());
+		return Mathf.Clamp(decrementAmount, 1, LevelControllerScript.GetInstance().GetScoreLeftToBank());
 	}
 
 	public void Update()
@@ -158,43 +157,43 @@ public class ScoreCountdownUIScript : MonoBehaviour
 						base.audio.Play();
 					}
 					this.timeTillNextDecrement = 0.05f;
-					int num = this.GetDecrementAmount(this.currentRank.m_xpJump);
+					int decrementAmount = this.GetDecrementAmount(this.currentRank.m_xpJump);
 					// Stop at the rank boundary so the rank-up happens exactly on it, with any
 					// extra score kept for the next rank.
-					num = Mathf.Clamp(num, 0, this.currentRank.GetTotal() - this.m_currentXP);
+					decrementAmount = Mathf.Clamp(decrementAmount, 0, this.currentRank.GetTotal() - this.m_currentXP);
 					if (this.m_skip)
 					{
 						// Skip moves straight to the boundary in one step, still limited to what
 						// is left to bank.
-						num = this.currentRank.GetTotal() - this.m_currentXP;
-						num = Mathf.Clamp(num, 0, scoreLeftToBank);
+						decrementAmount = this.currentRank.GetTotal() - this.m_currentXP;
+						decrementAmount = Mathf.Clamp(decrementAmount, 0, scoreLeftToBank);
 					}
-					LevelControllerScript.GetInstance().SetScoreLeftToBank(scoreLeftToBank - num);
+					LevelControllerScript.GetInstance().SetScoreLeftToBank(scoreLeftToBank - decrementAmount);
 					this.UpdateScoreTotal(LevelControllerScript.GetInstance().GetScoreLeftToBank());
-					int num2 = this.m_currentXP + num;
-					if (num2 >= this.currentRank.GetTotal())
+					int newScore = this.m_currentXP + decrementAmount;
+					if (newScore >= this.currentRank.GetTotal())
 					{
-						num2 = this.currentRank.GetTotal();
+						newScore = this.currentRank.GetTotal();
 					}
-					this.m_currentXP = num2;
+					this.m_currentXP = newScore;
 					StatsManager.GetInstance().SetStat(StatId.TotalScore, this.m_currentXP);
 					this.UpdateProgressBar();
 					if (this.m_currentXP >= this.currentRank.GetTotal())
 					{
-						bool flag = false;
+						bool reachesNextRank = false;
 						if (this.nextRank == null)
 						{
-							flag = false;
+							reachesNextRank = false;
 						}
 						else
 						{
-							flag = (this.m_currentXP + LevelControllerScript.GetInstance().GetScoreLeftToBank() >= this.nextRank.GetTotal());
+							reachesNextRank = (this.m_currentXP + LevelControllerScript.GetInstance().GetScoreLeftToBank() >= this.nextRank.GetTotal());
 						}
 						// The coin reward of the rank just completed is added before currentRank
 						// moves on.
 						LevelControllerScript.GetInstance().GetCurrentSessionData().m_coinsFromRankUp += this.currentRank.m_coinReward;
 						this.OnNewRank();
-						if (flag)
+						if (reachesNextRank)
 						{
 							this.SetState(ScoreCountdownUIScript.State.CountingDownToNextRank);
 						}
@@ -223,15 +222,15 @@ public class ScoreCountdownUIScript : MonoBehaviour
 						base.audio.Play();
 					}
 					this.timeTillNextDecrement = 0.05f;
-					int num = this.GetDecrementAmount(this.currentRank.m_xpJump);
+					int decrementAmount = this.GetDecrementAmount(this.currentRank.m_xpJump);
 					if (this.m_skip)
 					{
-						num = LevelControllerScript.GetInstance().GetScoreLeftToBank();
+						decrementAmount = LevelControllerScript.GetInstance().GetScoreLeftToBank();
 					}
-					LevelControllerScript.GetInstance().SetScoreLeftToBank(LevelControllerScript.GetInstance().GetScoreLeftToBank() - num);
+					LevelControllerScript.GetInstance().SetScoreLeftToBank(LevelControllerScript.GetInstance().GetScoreLeftToBank() - decrementAmount);
 					this.UpdateScoreTotal(LevelControllerScript.GetInstance().GetScoreLeftToBank());
-					int num2 = this.m_currentXP + num;
-					this.m_currentXP = num2;
+					int newScore = this.m_currentXP + decrementAmount;
+					this.m_currentXP = newScore;
 					StatsManager.GetInstance().SetStat(StatId.TotalScore, this.m_currentXP);
 					this.UpdateProgressBar();
 					if (LevelControllerScript.GetInstance().GetScoreLeftToBank() == 0)
@@ -287,10 +286,10 @@ public class ScoreCountdownUIScript : MonoBehaviour
 		this.nextRank = RankManagerScript.Get().GetNextRank(this.currentRank);
 		AnalyticsManager.GetInstance().LogEventWithData<string>("AchievedRank", "Name", this.currentRank.m_name);
 		this.UpdateRankText(this.currentRank.m_name);
-		AudioSource component = base.transform.FindChild("RankText").audio;
-		if (component != null)
+		AudioSource rankUpSound = base.transform.FindChild("RankText").audio;
+		if (rankUpSound != null)
 		{
-			component.Play();
+			rankUpSound.Play();
 		}
 		this.m_hasRankedUp = true;
 	}

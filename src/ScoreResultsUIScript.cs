@@ -26,20 +26,20 @@ public class ScoreResultsUIScript : MonoBehaviour
 		this.m_skipButton = UIHelperScript.GetButtonGlobal("FinishResultsButton");
 		this.m_skipButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
 		this.m_notificationMan = (UnityEngine.Object.FindObjectOfType(typeof(NotificationManager)) as NotificationManager);
-		ObjectButtonScript buttonGlobal = UIHelperScript.GetButtonGlobal("PostToFacebookButton");
-		buttonGlobal.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
-		int statValue = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
-		RankManagerScript.Rank currentRank = RankManagerScript.Get().GetCurrentRank(statValue);
-		int statValue2 = StatsManager.GetInstance().GetStatValue(StatId.HighestScoreInASingleGame);
+		ObjectButtonScript facebookButton = UIHelperScript.GetButtonGlobal("PostToFacebookButton");
+		facebookButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
+		int totalScore = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
+		RankManagerScript.Rank currentRank = RankManagerScript.Get().GetCurrentRank(totalScore);
+		int highestScore = StatsManager.GetInstance().GetStatValue(StatId.HighestScoreInASingleGame);
 		int score = LevelControllerScript.GetInstance().GetScore();
-		UIElementScript component = base.transform.FindChild("RankText").GetComponent<UIElementScript>();
-		component.SetText("Ranking: " + currentRank.m_name);
-		UIElementScript component2 = base.transform.FindChild("ScoreText").GetComponent<UIElementScript>();
-		component2.SetText("Score: " + score);
-		UIElementScript component3 = base.transform.FindChild("HighscoreText").GetComponent<UIElementScript>();
-		component3.SetText("Best Score: " + statValue2);
-		UIElementScript component4 = base.transform.FindChild("MissionsCompletedText").GetComponent<UIElementScript>();
-		component4.SetText(string.Concat(new object[]
+		UIElementScript rankText = base.transform.FindChild("RankText").GetComponent<UIElementScript>();
+		rankText.SetText("Ranking: " + currentRank.m_name);
+		UIElementScript scoreText = base.transform.FindChild("ScoreText").GetComponent<UIElementScript>();
+		scoreText.SetText("Score: " + score);
+		UIElementScript highscoreText = base.transform.FindChild("HighscoreText").GetComponent<UIElementScript>();
+		highscoreText.SetText("Best Score: " + highestScore);
+		UIElementScript missionsCompletedText = base.transform.FindChild("MissionsCompletedText").GetComponent<UIElementScript>();
+		missionsCompletedText.SetText(string.Concat(new object[]
 		{
 			"Missions: ",
 			MissionManagerScript.GetInstance().GetTotalNumberOfMissionsCompleted(),
@@ -55,28 +55,28 @@ public class ScoreResultsUIScript : MonoBehaviour
 
 	private void RankUpCountXPAndRankup()
 	{
-		int statValue = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
-		int num = statValue + LevelControllerScript.GetInstance().GetScoreLeftToBank();
-		RankManagerScript.Rank rank = RankManagerScript.Get().GetCurrentRank(statValue);
-		int num2 = 0;
-		while (rank != null && num >= rank.GetTotal())
+		int totalScore = StatsManager.GetInstance().GetStatValue(StatId.TotalScore);
+		int newTotalScore = totalScore + LevelControllerScript.GetInstance().GetScoreLeftToBank();
+		RankManagerScript.Rank rank = RankManagerScript.Get().GetCurrentRank(totalScore);
+		int coinsFromRankUps = 0;
+		while (rank != null && newTotalScore >= rank.GetTotal())
 		{
-			num2 += rank.m_coinReward;
+			coinsFromRankUps += rank.m_coinReward;
 			rank = RankManagerScript.Get().GetNextRank(rank);
 		}
-		StatsManager.GetInstance().SetStat(StatId.TotalScore, num);
+		StatsManager.GetInstance().SetStat(StatId.TotalScore, newTotalScore);
 		StatsManager.GetInstance().SaveAllStats();
 		LevelControllerScript.GetInstance().SetScoreLeftToBank(0);
-		LevelControllerScript.GetInstance().IncrementCoinTotal(num2);
+		LevelControllerScript.GetInstance().IncrementCoinTotal(coinsFromRankUps);
 	}
 
 	public void FacebookPostSuccessful()
 	{
-		ObjectButtonScript buttonGlobal = UIHelperScript.GetButtonGlobal("PostToFacebookButton");
-		BackgroundObjectScript component = buttonGlobal.GetComponent<BackgroundObjectScript>();
-		if (component != null)
+		ObjectButtonScript facebookButton = UIHelperScript.GetButtonGlobal("PostToFacebookButton");
+		BackgroundObjectScript facebookButtonPiece = facebookButton.GetComponent<BackgroundObjectScript>();
+		if (facebookButtonPiece != null)
 		{
-			component.TakeOff();
+			facebookButtonPiece.TakeOff();
 		}
 		base.transform.FindChild("Facebooktext").GetComponent<UIElementScript>().SetText(this.m_postToFacebookCompleteText);
 	}
