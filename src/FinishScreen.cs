@@ -131,7 +131,7 @@ public class FinishScreen : MonoBehaviour {
 		// XP already earned inside the current rank, given that GetTotal() is the XP at which it
 		// ends. Example: total 1000, jump 400, XP 700 gives 100/400 = 0.25.
 		int scoreThisRank = (m_currentXP - (currentRank.GetTotal() - currentRank.m_xpJump)); 
-		float fraction = (float)scoreThisRank / (float)currentRank.m_xpJump;
+		float fraction = (float)scoreThisRank / currentRank.m_xpJump;
 		fraction = Mathf.Clamp(fraction, 0.0f, 1f);
 		scoreProgressBar.SetProgressFraction(fraction);
 	}

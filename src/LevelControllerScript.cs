@@ -1476,7 +1476,7 @@ public class LevelControllerScript : MonoBehaviour
 		// Each earlier boat this stone hit raises the multiplier by one, then the upgrade scales
 		// it. Example: third boat hit (two earlier hits), 10 points, multiplier 3 gives 10 * 3 *
 		// 3.0 = 90. The result is truncated to int.
-		scoreThisHit = (int) ((float)boat.GetNumPointsForSinking() * (float)bounceMultiplier * mUpgrades.mScoreMultipler) ;
+		scoreThisHit = (int) (boat.GetNumPointsForSinking() * bounceMultiplier * mUpgrades.mScoreMultipler) ;
 
 		NutScript.HitRecord hitRecord = new NutScript.HitRecord();
 		hitRecord.m_objectType = boat.m_objectType;
@@ -1552,7 +1552,7 @@ public class LevelControllerScript : MonoBehaviour
 			{
 				// Coins scale by the same bounce multiplier as points but ignore the score
 				// upgrade. Example: 2 coins on the second boat hit gives 2 * 2 = 4.
-				int coinsEarnedFromBoat = boat.numCoinsForSinking * (int)bounceMultiplier;
+				int coinsEarnedFromBoat = boat.numCoinsForSinking * bounceMultiplier;
 				m_currentWave.m_numCoinsAwarded += coinsEarnedFromBoat;
 			}
 

@@ -30,7 +30,7 @@ public class MineUIScript : MonoBehaviour
 			x = 0.5f;
 		}
 
-		y = ((int)(state / 2) * 0.25f);
+		y = ((state / 2) * 0.25f);
 
 		y = 1.0f - y;
 

@@ -133,7 +133,7 @@ public class UITextOnTextureScript : MonoBehaviour
 			
 			m_strikeThroughGUITexture.texture = m_strikeThroughTexture;
 			
-			m_strikeThroughGUITexture.pixelInset = new Rect(x, y - (float)m_strikeThroughTexture.height / 2, size.x, (float)m_strikeThroughTexture.height);
+			m_strikeThroughGUITexture.pixelInset = new Rect(x, y - (float)m_strikeThroughTexture.height / 2, size.x, m_strikeThroughTexture.height);
 		}
 	}
 	

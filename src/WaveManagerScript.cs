@@ -329,11 +329,11 @@ public class WaveManagerScript : MonoBehaviour
         // target divides by zero, giving NaN or infinity before the clamp.
         if (wave.m_totalNumBoats > 0)
         {
-            float progressFraction = (float)(m_numBoatsSunkThisWave) / (float)(wave.m_totalNumBoats);
+            float progressFraction = (float)m_numBoatsSunkThisWave / wave.m_totalNumBoats;
             return Mathf.Clamp(progressFraction, 0.0f, 1.0f);
         }
 		
-		return Mathf.Clamp((float)(mPointsScoredThisWave) / (float)(wave.GetTotalScore()), 0.0f, 1.0f);
+		return Mathf.Clamp((float)mPointsScoredThisWave / wave.GetTotalScore(), 0.0f, 1.0f);
     }
 	
 	
