@@ -11,7 +11,7 @@ public class ScoreResultsUIScript : MonoBehaviour
 
 	private bool m_hasFinished;
 
-	private ObjectButtonScript m_skipButton;
+	private ObjectButtonScript m_finishButton;
 
 	private NotificationManager m_notificationMan;
 
@@ -23,8 +23,8 @@ public class ScoreResultsUIScript : MonoBehaviour
 		{
 			this.RankUpCountXPAndRankup();
 		}
-		this.m_skipButton = UIHelperScript.GetButtonGlobal("FinishResultsButton");
-		this.m_skipButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
+		this.m_finishButton = UIHelperScript.GetButtonGlobal("FinishResultsButton");
+		this.m_finishButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
 		this.m_notificationMan = (UnityEngine.Object.FindObjectOfType(typeof(NotificationManager)) as NotificationManager);
 		ObjectButtonScript facebookButton = UIHelperScript.GetButtonGlobal("PostToFacebookButton");
 		facebookButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPressed);
