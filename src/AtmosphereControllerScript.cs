@@ -175,12 +175,12 @@ public class AtmosphereControllerScript : MonoBehaviour
 			
 			//delete old
 			GameObject[] objects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
-			foreach(GameObject object2 in objects) {
+			foreach(GameObject sceneObject in objects) {
 				// Matches the suffix appended at creation below; any other object whose name
 				// contains this text is destroyed as well.
-				if(object2.name.Contains("[atmosphereObject]"))
+				if(sceneObject.name.Contains("[atmosphereObject]"))
 				{
-					Destroy(object2);
+					Destroy(sceneObject);
 				}
 			}
 			
@@ -196,9 +196,9 @@ public class AtmosphereControllerScript : MonoBehaviour
 				if(particleEmitter!=null)
 				{
 					// Only x takes the wind value; y and z keep the prefab's own world velocity.
-					Vector3 attractAndRepulse = particleEmitter.worldVelocity;
-					attractAndRepulse.x = GetCurrentAtmosphere().m_windVelocity.x;
-					particleEmitter.worldVelocity = attractAndRepulse;
+					Vector3 worldVelocity = particleEmitter.worldVelocity;
+					worldVelocity.x = GetCurrentAtmosphere().m_windVelocity.x;
+					particleEmitter.worldVelocity = worldVelocity;
 				}
 				
 				//Mark this object so we can delete it later

@@ -243,8 +243,8 @@ public class BackgroundManagerScript : MonoBehaviour
 		{			
 			foreach(string tag in options.backgroundTagsToRemove)
 			{
-				GameObject[] allWater = GameObject.FindGameObjectsWithTag(tag);
-				foreach(GameObject obj in allWater)
+				GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag(tag);
+				foreach(GameObject obj in taggedObjects)
 				{
 					Destroy(obj);
 				}

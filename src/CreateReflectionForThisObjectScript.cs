@@ -123,18 +123,18 @@ public class CreateReflectionForThisObjectScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Recursively mirrors parentTo into obj, copying only transforms, meshes, renderers and
+	/// Recursively mirrors source into obj, copying only transforms, meshes, renderers and
 	/// animation clips, so scripts and colliders never reach the reflection.
 	/// </summary>
-	private void AddChildRenderers( Transform parentTo, GameObject obj )
+	private void AddChildRenderers( Transform source, GameObject obj )
 	{
-		obj.transform.localPosition = parentTo.localPosition;
-		obj.transform.localRotation = parentTo.localRotation;
-		obj.transform.localScale = parentTo.localScale;
+		obj.transform.localPosition = source.localPosition;
+		obj.transform.localRotation = source.localRotation;
+		obj.transform.localScale = source.localScale;
 		
-		for ( int i = 0; i < parentTo.GetChildCount(); i++ )
+		for ( int i = 0; i < source.GetChildCount(); i++ )
 		{
-			Transform child = parentTo.GetChild(i);
+			Transform child = source.GetChild(i);
 			
 			// Children tagged with DoNotReflectScript are skipped along with their whole subtree.
 			DoNotReflectScript doNotReflectScript = child.GetComponent<DoNotReflectScript>();
@@ -172,7 +172,7 @@ public class CreateReflectionForThisObjectScript : MonoBehaviour
 			}
 		}
 		
-		MeshFilter filter = parentTo.GetComponent<MeshFilter>();
+		MeshFilter filter = source.GetComponent<MeshFilter>();
 		
 		if ( filter != null )
 		{
@@ -183,7 +183,7 @@ public class CreateReflectionForThisObjectScript : MonoBehaviour
 			filterChild.mesh = filter.mesh;
 		}
 		
-		MeshRenderer renderer = parentTo.GetComponent<MeshRenderer>();
+		MeshRenderer renderer = source.GetComponent<MeshRenderer>();
 		
 		if ( renderer != null )
 		{
@@ -193,7 +193,7 @@ public class CreateReflectionForThisObjectScript : MonoBehaviour
 			rendererChild.enabled = true;
 		}
 		
-		SkinnedMeshRenderer skinnedRenderer = parentTo.GetComponent<SkinnedMeshRenderer>();
+		SkinnedMeshRenderer skinnedRenderer = source.GetComponent<SkinnedMeshRenderer>();
 
 		if ( skinnedRenderer != null )
 		{
@@ -207,7 +207,7 @@ public class CreateReflectionForThisObjectScript : MonoBehaviour
 			rendererChild.enabled = true;
 		}
 
-		Animation anim = parentTo.GetComponent<Animation>();
+		Animation anim = source.GetComponent<Animation>();
 		
 		if (anim != null)
 		{

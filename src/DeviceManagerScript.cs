@@ -87,22 +87,22 @@ public class DeviceManagerScript : MonoBehaviour {
 
 		if(overrideResolution){
 			
-			int bestIndex = -1;
+			int bestWidth = -1;
 			int bestHeight = 0;
 			int leastDiff = 0;
 			// Picks the supported resolution whose width is closest to resolutionOverrideX, and
 			// the first one wins a tie. With widths 1024, 1334 and 1920 and a target of 1280, it
-			// picks 1334. bestIndex holds that width, with -1 meaning none yet.
+			// picks 1334. bestWidth is -1 while none is picked yet.
 			foreach(Resolution res in Screen.resolutions){
 				int currentDiff = Mathf.Abs( res.width - resolutionOverrideX );
-				if(bestIndex == -1 || currentDiff < leastDiff){
-					bestIndex = res.width;
+				if(bestWidth == -1 || currentDiff < leastDiff){
+					bestWidth = res.width;
 					bestHeight = res.height;
 					leastDiff = currentDiff;
 				}
 			}
-			if(bestIndex != -1){
-				Screen.SetResolution(bestIndex, bestHeight, true);
+			if(bestWidth != -1){
+				Screen.SetResolution(bestWidth, bestHeight, true);
 			}
 		}
 		
@@ -207,14 +207,14 @@ public class DeviceManagerScript : MonoBehaviour {
 	/// marks it as set, so CacheDeviceSettings applies it again on the next launch.
 	/// </summary>
 	public void SetWaterOption(bool on){
-		string onMaterial = on?"Wateronlow":"Wateronhigh";
-		string onMaterialRemove = on?"Offonhigher":"Offonlower";
+		string waterTag = on?"Wateronlow":"Wateronhigh";
+		string offTag = on?"Offonhigher":"Offonlower";
 		
 		for(int i=0; i<m_currentOptions.backgroundTagsToRemove.Length; i++){
 			if(m_currentOptions.backgroundTagsToRemove[i].Contains("Wateron")){
-				m_currentOptions.backgroundTagsToRemove[i] = onMaterial;
+				m_currentOptions.backgroundTagsToRemove[i] = waterTag;
 			} else if(m_currentOptions.backgroundTagsToRemove[i].Contains("Offon")){
-				m_currentOptions.backgroundTagsToRemove[i] = onMaterialRemove;
+				m_currentOptions.backgroundTagsToRemove[i] = offTag;
 			}
 		}
 		

@@ -34,7 +34,7 @@ public class GameOverScreenScript : MonoBehaviour
 	/// Returns the balance left after paying; a negative value means the player cannot afford it.
 	/// Unlimited coins give a fixed large balance.
 	/// </summary>
-	private int getCoinTotalWithUpgradesTakenIntoAccount()
+	private int getCoinTotalAfterContinueCost()
 	{
 		if ( GameDataScript.GetInstance().HasUnlimitedCoins() )
 		{
@@ -49,14 +49,14 @@ public class GameOverScreenScript : MonoBehaviour
 	{
 		// With unlimited coins this writes 99999 as the stored count rather than deducting the
 		// cost.
-		GameDataScript.GetInstance().SetNumCoins( getCoinTotalWithUpgradesTakenIntoAccount() );
+		GameDataScript.GetInstance().SetNumCoins( getCoinTotalAfterContinueCost() );
 		LevelControllerScript.GetInstance().ReadCoinTotalFromSaveFile();
 	}
 	
 	
 	public bool OnPressedButton(ObjectButtonScript button)
 	{
-		bool bCanAfford = getCoinTotalWithUpgradesTakenIntoAccount() >= 0;			
+		bool bCanAfford = getCoinTotalAfterContinueCost() >= 0;			
 		if ( bCanAfford )
 		{
 			updateCoinTotal();
@@ -69,7 +69,7 @@ public class GameOverScreenScript : MonoBehaviour
 	{
 		if ( mContinueButton != null )
 		{		
-			bool bCanAfford = getCoinTotalWithUpgradesTakenIntoAccount() >= 0;			
+			bool bCanAfford = getCoinTotalAfterContinueCost() >= 0;			
 			// When unaffordable the button is renamed "Shop", so its handler reacts as a shop
 			// button. The state is set only once, in Start.
 			mContinueButton.m_buttonName = bCanAfford ? "GameOverContinueButton" : "Shop";

@@ -320,12 +320,12 @@ public class LevelControllerScript : MonoBehaviour
 
 		GameObjectScript[] gameObjects = FindObjectsOfType(typeof(GameObjectScript)) as GameObjectScript[];
 
-		foreach (GameObjectScript gameObject in gameObjects)
+		foreach (GameObjectScript objectScript in gameObjects)
 		{
 			// Boats were already destroyed above, so only the other objects are sunk.
-			if (gameObject.gameObject.GetComponent<BoatScript>() == null)
+			if (objectScript.gameObject.GetComponent<BoatScript>() == null)
 			{
-				gameObject.Sink();
+				objectScript.Sink();
 			}
 		}
 	}
@@ -1586,13 +1586,13 @@ public class LevelControllerScript : MonoBehaviour
 		m_currentSession.m_numSpawnedStonesInScene++;
 		NutScript nut = stoneObject.GetComponent<NutScript>();
 
-		int remaining = nut.GetPointsThisStone();
+		int pointsThisStone = nut.GetPointsThisStone();
 
 		Vector4 waterPosition = nut.transform.position;
 		waterPosition.y = 0;
-		if (remaining > 0)
+		if (pointsThisStone > 0)
 		{
-			CreateRisingScorePopup( "" + remaining, waterPosition, 0.5f);     
+			CreateRisingScorePopup( "" + pointsThisStone, waterPosition, 0.5f);     
 		}
 		else if (thingToSpawnWhenStoneSinksPrefab != null && !GetGameMode().infiniteStones && !m_waveManager.getIsUnlimitedStones() && nut.GetNumBoatsHit() == 0
 			&& !GetLevelWonCondition())
@@ -1886,9 +1886,9 @@ public class LevelControllerScript : MonoBehaviour
 			}
 			
 			// figure out distance from camera, to achieve a fixed xdistance from the screen
-			float magicNumber = Mathf.Tan(  Mathf.Deg2Rad * Camera.mainCamera.fov * Camera.mainCamera.aspect * 0.5f) * cameraToTarget.z;
-			magicNumber = (Mathf.Abs(magicNumber) + m_markerBufferDist) * Mathf.Sign(cameraToTarget.x);
-			cameraToTarget.x = magicNumber; 
+			float edgeOffsetX = Mathf.Tan(  Mathf.Deg2Rad * Camera.mainCamera.fov * Camera.mainCamera.aspect * 0.5f) * cameraToTarget.z;
+			edgeOffsetX = (Mathf.Abs(edgeOffsetX) + m_markerBufferDist) * Mathf.Sign(cameraToTarget.x);
+			cameraToTarget.x = edgeOffsetX; 
 			// move target
 			marker.transform.position = camera + cameraToTarget;
 			
@@ -1900,12 +1900,12 @@ public class LevelControllerScript : MonoBehaviour
 
 				GameObjectScript[] gameObjects = FindObjectsOfType(typeof(GameObjectScript)) as GameObjectScript[];
 		
-		foreach (GameObjectScript gameObject in gameObjects)
+		foreach (GameObjectScript objectScript in gameObjects)
 		{
-			if (gameObject.wayPointMovement != null && (gameObject.GetComponent<NutScript>() == null))
+			if (objectScript.wayPointMovement != null && (objectScript.GetComponent<NutScript>() == null))
 			{
-				gameObject.wayPointMovement.m_destroyAtNextWaypoint = true;
-				gameObject.m_dontRespawnAtEdgeofScreen = true;
+				objectScript.wayPointMovement.m_destroyAtNextWaypoint = true;
+				objectScript.m_dontRespawnAtEdgeofScreen = true;
 			}
 		}
 	}

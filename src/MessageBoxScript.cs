@@ -84,10 +84,10 @@ public class MessageBoxScript : MonoBehaviour
 
 	public void RemoveButton(string buttonName)
 	{
-		Transform cancelButtonTransform = transform.FindChild(buttonName);
-		if( cancelButtonTransform != null )
+		Transform buttonTransform = transform.FindChild(buttonName);
+		if( buttonTransform != null )
 		{	
-			Destroy(cancelButtonTransform.gameObject);
+			Destroy(buttonTransform.gameObject);
 		}
 	}
 

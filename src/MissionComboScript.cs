@@ -62,14 +62,14 @@ public class MissionComboScript : MissionScript {
     {
         /* stone would not meet the combo requirements if there aren't atleast two combos worth of boats
          * in its list */
-        int nonMatchedBoats = 0;
+        int acceptedSunkBoats = 0;
         for (int hitNum = 0; hitNum < stone.m_hitList.Count; hitNum++)
         {
             NutScript.HitRecord rec = (NutScript.HitRecord)stone.m_hitList[hitNum];
             if(GetIsAcceptedType(rec.m_objectType, rec.m_colour ) && rec.m_wasSunk)
             {
-                nonMatchedBoats++;
-                if (nonMatchedBoats == comboTarget && hitNum + 1 == stone.m_hitList.Count)
+                acceptedSunkBoats++;
+                if (acceptedSunkBoats == comboTarget && hitNum + 1 == stone.m_hitList.Count)
                 {
                     return true;
                 }

@@ -39,8 +39,8 @@ public class MissionListPopupScript : MonoBehaviour
 		Transform missionLineTransform = transform.FindChild("MissionLine" + index);
 		if (missionLineTransform != null)
 		{
-			UIElementScript missionLine1Text = missionLineTransform.GetComponent<UIElementScript>();
-			if (missionLine1Text != null)
+			UIElementScript missionLineText = missionLineTransform.GetComponent<UIElementScript>();
+			if (missionLineText != null)
 			{
 			}
 		}

@@ -303,17 +303,17 @@ public class MissionManagerScript : MonoBehaviour
 			// than the level before it. For example, with counts {3,3,2,0,0}, level 3 is picked;
 			// with {3,4,...}, level 1 is picked. If no level matches, nothing is added for this
 			// difficulty.
-			int lowestLevelThatHasAnyPoints = nextMission.GetTimesCompleted( 0 );
+			int previousTimesCompleted = nextMission.GetTimesCompleted( 0 );
 
 			for( int levelIndex=0; levelIndex<numLevels; levelIndex++ )
 			{
-				if( (nextMission.GetTimesCompleted( levelIndex ) == 0) || (nextMission.GetTimesCompleted( levelIndex ) > lowestLevelThatHasAnyPoints ) )
+				if( (nextMission.GetTimesCompleted( levelIndex ) == 0) || (nextMission.GetTimesCompleted( levelIndex ) > previousTimesCompleted ) )
 				{
 					LevelAndMission levelAndMission = new LevelAndMission( levelIndex, nextMission );
 					m_activeMissions.Add( levelAndMission );
 					break;
 				}
-				lowestLevelThatHasAnyPoints = nextMission.GetTimesCompleted( levelIndex );
+				previousTimesCompleted = nextMission.GetTimesCompleted( levelIndex );
 			}				
 
 		}		

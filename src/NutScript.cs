@@ -281,9 +281,9 @@ public class NutScript : GameObjectScript , IInputHandlerScript{
 
 			// Degrees per second times the frame delta, converted to radians. At 20 deg/s and 0.02
 			// s that is 0.4 degrees, about 0.007 rad.
-			float angleD = currentCurveRateD * LevelControllerScript.GetPlayingTimeDelta() * Mathf.Deg2Rad;
+			float angleRad = currentCurveRateD * LevelControllerScript.GetPlayingTimeDelta() * Mathf.Deg2Rad;
 
-			velocity = MathsScript.Vector3Rotate(velocity, 0.0f, angleD);
+			velocity = MathsScript.Vector3Rotate(velocity, 0.0f, angleRad);
 
 			rigidbody.velocity = velocity;
 			

@@ -189,21 +189,21 @@ public class ObjectReferenceScript : MonoBehaviour
 	/// <summary>
 	/// The start point is the opposite side's target, so objects cross from one side to the other.
 	/// </summary>
-	public GameObject GetWayPoint(Side side, int level)
+	public GameObject GetWayPoint(Side side, int layer)
 	{
 		side = ((side == Side.Left) ? Side.Right : Side.Left);
-		return GetWayPointTarget(side, level);
+		return GetWayPointTarget(side, layer);
 	}
     /// <summary>
     /// Finds waypoints by name with GameObject.Find. Layers outside 1 to 11 fall back to
     /// "Waypoint2" on either side.
     /// </summary>
-    public GameObject GetWayPointTarget(Side side, int level)
+    public GameObject GetWayPointTarget(Side side, int layer)
     {
         string name = "Waypoint2";
         if (side == Side.Right)
         {
-            switch (level)
+            switch (layer)
             {
                 case 1: name = "Waypoint1"; break;
                 case 2: name = "Waypoint1b"; break;
@@ -220,7 +220,7 @@ public class ObjectReferenceScript : MonoBehaviour
         }
         else
         {
-            switch (level)
+            switch (layer)
             {
                 case 1: name = "Waypoint2"; break;
                 case 2: name = "Waypoint2b"; break;

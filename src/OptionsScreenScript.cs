@@ -31,9 +31,9 @@ public class OptionsScreenScript : MonoBehaviour
 		this.getButtonGlobal("LeaveOptionsScreen").onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
 		this.getButtonGlobal("ShowCredits").onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
 		bool waterOn = DeviceManagerScript.GetInstance().IsWaterOn();
-		ObjectButtonScript objectButtonScript = this.getButtonGlobal("ToggleWaterButton");
-		objectButtonScript.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
-		objectButtonScript.GetComponent<UIElementScript>().SetText(waterOn ? this.waterButtonOnText : this.waterButtonOffText);
+		ObjectButtonScript waterButton = this.getButtonGlobal("ToggleWaterButton");
+		waterButton.onPressedDelegate += new ObjectButtonScript.OnPressedDelegate(this.OnButtonPress);
+		waterButton.GetComponent<UIElementScript>().SetText(waterOn ? this.waterButtonOnText : this.waterButtonOffText);
 	}
 
 	private void OnAccepted()

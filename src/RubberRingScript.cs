@@ -66,14 +66,14 @@ public class RubberRingScript : GameObjectScript {
 		if (nutScript != null)
 		{
 			Vector3 velocity = nutScript.rigidbody.velocity;
-			Vector3 vel = nutScript.gameObject.transform.position - transform.position;
+			Vector3 toNut = nutScript.gameObject.transform.position - transform.position;
 
-			vel.y = 0.0f;
+			toNut.y = 0.0f;
 
 			// The tangent to the ring at the stone's side, in the ground plane. The sign of the
 			// velocity along it picks which way to turn the stone by m_bounceAngleD.
-			Vector3 dir = Vector3.Normalize(new Vector3(-vel.z, 0, vel.x));
-			vel = vel.normalized;
+			Vector3 dir = Vector3.Normalize(new Vector3(-toNut.z, 0, toNut.x));
+			toNut = toNut.normalized;
 			
 			float angleToUseD = (Vector3.Dot(dir,velocity) < 0.0f) ? -m_bounceAngleD : m_bounceAngleD;
 						

@@ -60,9 +60,9 @@ public class SplitterScript : GameObjectScript {
 		DestroyObject();
 
 		// The hitting stone is left as it is. The two halves are new objects.
-		NutScript resScript = _gameObject.GetComponent<NutScript>();
+		NutScript hitNut = _gameObject.GetComponent<NutScript>();
 
-		if (resScript!=null)
+		if (hitNut!=null)
 		{
 			//Split into 2
 			GameObject obj1 = Instantiate(nutPrefab) as GameObject;
@@ -74,12 +74,12 @@ public class SplitterScript : GameObjectScript {
 			if (script1!=null)
 			{
 				//Get velocity
-				Vector3 nutVelocity = resScript.GetLastVelocity();
+				Vector3 nutVelocity = hitNut.GetLastVelocity();
 
 				//Project new velocities from 0 - deviation to 0+deviation
 				
-				obj1.transform.position = resScript.transform.position + new Vector3(0.25f,0.0f,0.0f);
-				obj2.transform.position = resScript.transform.position - new Vector3(0.25f,0.0f,0.0f);
+				obj1.transform.position = hitNut.transform.position + new Vector3(0.25f,0.0f,0.0f);
+				obj2.transform.position = hitNut.transform.position - new Vector3(0.25f,0.0f,0.0f);
 				
 				//Wake objects
 				script1.rigidbody.WakeUp();
