@@ -157,7 +157,7 @@ public class BackgroundObjectScript : MonoBehaviour
 		if(audioClip == null)
 			return;
 		
-		AudioSource audioSource = (AudioSource)GetComponent<AudioSource>();
+		AudioSource audioSource = GetComponent<AudioSource>();
 		if(audioSource != null){
 			audioSource.PlayOneShot(audioClip);
 		}

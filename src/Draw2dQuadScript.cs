@@ -61,10 +61,10 @@ public class Draw2dQuadScript : MonoBehaviour
             {
                 Vector3 origin = new Vector3(renderQuad.screenPixelRect.center.x, renderQuad.screenPixelRect.center.y, 1);
 
-                p1 = MathsScript.Vector3RotateAroundPointXY(p1, origin, renderQuad.angle * (Mathf.PI / 180.0f));
-                p2 = MathsScript.Vector3RotateAroundPointXY(p2, origin, renderQuad.angle * (Mathf.PI / 180.0f));
-                p3 = MathsScript.Vector3RotateAroundPointXY(p3, origin, renderQuad.angle * (Mathf.PI / 180.0f));
-                p4 = MathsScript.Vector3RotateAroundPointXY(p4, origin, renderQuad.angle * (Mathf.PI / 180.0f));
+                p1 = MathsScript.Vector3RotateAroundPointXY(p1, origin, renderQuad.angle * Mathf.Deg2Rad);
+                p2 = MathsScript.Vector3RotateAroundPointXY(p2, origin, renderQuad.angle * Mathf.Deg2Rad);
+                p3 = MathsScript.Vector3RotateAroundPointXY(p3, origin, renderQuad.angle * Mathf.Deg2Rad);
+                p4 = MathsScript.Vector3RotateAroundPointXY(p4, origin, renderQuad.angle * Mathf.Deg2Rad);
             }
 
             // Convert to normalized space

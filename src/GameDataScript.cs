@@ -36,8 +36,7 @@ public class GameDataScript {
 	}
 	public string GetNumCoinsString(){
 		if(GetInstance().HasUnlimitedCoins()){
-			string iteee = "∞";
-			return iteee;
+			return "∞";
 		}
 		return PlayerPrefs.GetInt("CoinTotal", 0).ToString();
 	}

@@ -37,7 +37,7 @@ public class IncidentalManagerScript : MonoBehaviour
 
 		// One marker list per IncidentalType value. Every marker type must cast to 0–4.
 		m_allIncidentalMarkers = new ArrayList[5];
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < m_allIncidentalMarkers.Length; i++)
 		{
 			m_allIncidentalMarkers[i] = new ArrayList();
 		}

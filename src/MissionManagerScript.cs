@@ -505,7 +505,6 @@ public class MissionManagerScript : MonoBehaviour
 		{
 			LevelAndMission levelAndMission = (LevelAndMission) m_activeMissions[i];
 		
-			int levelIndex = levelAndMission.m_levelNum;
 			MissionScript mission = levelAndMission.m_mission;
 			
 			if( mission.m_diffcult == difficulty )
@@ -523,7 +522,6 @@ public class MissionManagerScript : MonoBehaviour
 		{
 			LevelAndMission levelAndMission = (LevelAndMission) m_activeMissions[i];
 		
-			int levelIndex = levelAndMission.m_levelNum;
 			MissionScript mission = levelAndMission.m_mission;
 			
 			if( mission.m_diffcult == difficulty )
@@ -541,7 +539,6 @@ public class MissionManagerScript : MonoBehaviour
 		{
 			LevelAndMission levelAndMission = (LevelAndMission) m_activeMissions[i];
 		
-			int levelIndex = levelAndMission.m_levelNum;
 			MissionScript mission = levelAndMission.m_mission;
 			
 			if( mission.m_diffcult == difficulty )

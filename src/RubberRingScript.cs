@@ -28,10 +28,8 @@ public class RubberRingScript : GameObjectScript {
 		// Gathers every other BarrelRampScript before base.Start runs.
 		BarrelRampScript[] barrelScripts  = FindObjectsOfType(typeof(BarrelRampScript)) as BarrelRampScript[];
 		
-		foreach(Object barrel in barrelScripts)
+		foreach(BarrelRampScript bScript in barrelScripts)
 		{		
-			BarrelRampScript bScript = (BarrelRampScript) barrel;
-			
 			if(bScript != thisBarrelScript)
 			{
 				barrelList.Add(bScript);

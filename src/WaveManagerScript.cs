@@ -198,7 +198,7 @@ public class WaveManagerScript : MonoBehaviour
             if (containsBoat)
             {
                 float speed = UnityEngine.Random.Range(wave.m_minBoatSpeed, wave.m_maxBoatSpeed);
-                Side side = (Side)((UnityEngine.Random.Range(0,2) == 0) ? Side.Left : Side.Right);
+                Side side = (UnityEngine.Random.Range(0,2) == 0) ? Side.Left : Side.Right;
                 ObjectType typeOfObjectToSpawn = wave.m_activeBoatRows[layer - 1];
                 
 				
@@ -301,7 +301,7 @@ public class WaveManagerScript : MonoBehaviour
         m_numBoatsSunkThisWave++;
         if (GetWaveHasMoreBoats())
         {
-            Side side = (Side)((UnityEngine.Random.Range(0, 2) == 0) ? Side.Left : Side.Right);
+            Side side = (UnityEngine.Random.Range(0, 2) == 0) ? Side.Left : Side.Right;
             float delayTime = UnityEngine.Random.Range(wave.m_minBoatSpawnDelay, wave.m_maxBoatSpawnDelay);
             ObjectType typeOfObjectToSpawn = wave.m_activeBoatRows[gos.m_layerNumber - 1];
             
@@ -366,7 +366,7 @@ public class WaveManagerScript : MonoBehaviour
             }
             else if (typeOfObjectToSpawn != ObjectType.Nothing)
             {
-                Side side = (Side)((UnityEngine.Random.Range(0, 2) == 0) ? Side.Left : Side.Right);
+                Side side = (UnityEngine.Random.Range(0, 2) == 0) ? Side.Left : Side.Right;
                 float delayTime = UnityEngine.Random.Range(wave.m_minBoatSpawnDelay, wave.m_maxBoatSpawnDelay);
                 float speedMulti = 1.0f;
 
@@ -484,7 +484,7 @@ public class WaveManagerScript : MonoBehaviour
     {
         if (side == Side.Random)
         {
-            side = (Side)((UnityEngine.Random.Range(0, 2) == 0) ? Side.Left : Side.Right);
+            side = (UnityEngine.Random.Range(0, 2) == 0) ? Side.Left : Side.Right;
         }
 
         GameObject go = MovingObjectScript.CreateObject(m_referenceList, objectType, speed, side, layer, startDelay, warningDuration);
